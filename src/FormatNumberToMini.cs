@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+
+public static class FormatNumberToMini
+{
+	internal static string FormatNumber(long num)
+	{
+		num = MaxThreeSignificantDigits(num);
+		if (num >= 10000000)
+		{
+			float num2 = (float)num / 1.00E+07f;
+			return num2.ToString("0.## Cr");
+		}
+		if (num >= 100000)
+		{
+			return ((float)num / 100000f).ToString("0.## L");
+		}
+		return num.ToString("#,0");
+	}
+
+	internal static long MaxThreeSignificantDigits(long x)
+	{
+		int num = (int)Math.Log10(x);
+		num = Math.Max(0, num - 2);
+		num = (int)Math.Pow(10.0, num);
+		long num2 = x / num;
+		return num2 * num;
+	}
+}

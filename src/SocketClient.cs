@@ -1,0 +1,138 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+
+public class SocketClient : MonoBehaviour
+{
+    public string conName = System.String.Empty;
+    public string conHost = "192.168.1.43"; 
+    public Int32 conPort = 8007;
+
+    public bool socketReady = false;
+    private Socket _clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+    private byte[] _recieveBuffer = new byte[8142];
+
+    //store received messages
+    private ArrayList messages = new ArrayList();
+    private string socketResponse = System.String.Empty;
+
+    public delegate void ON_SOCKET_RESPONSE_FAIL (string result);
+    public event ON_SOCKET_RESPONSE_FAIL onSocketResponseFail;
+
+    public delegate void ON_SOCKET_RESPONSE (string result);
+    public event ON_SOCKET_RESPONSE onSocketResponse;
+
+    public delegate void ON_SOCKET_CONNECT_FAIL (string result);
+    public event ON_SOCKET_RESPONSE onSocketConnectFail;
+
+    public void FixedUpdate(){
+        if(messages.Count > 0){
+            if(onSocketResponse != null){
+                for (int i = 0; i < messages.Count; i++) {
+                    try{
+                        onSocketResponse(messages[i].ToString());
+                    }catch(Exception){
+                    }
+                }
+                messages.Clear();
+            }
+        }
+    }
+
+    public void SetupServer()
+    {
+        try
+        {
+            if(_clientSocket == null){
+                _clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            }
+
+            if(conHost == null || conHost == "null"){
+                onSocketConnectFail("Got the ip null from the server");
+                _clientSocket = null;
+            }else{
+                _clientSocket.Connect(new IPEndPoint(IPAddress.Parse(conHost), 8007));
+                            
+                socketReady = true;
+                
+                messages.Clear();
+
+                _clientSocket.BeginReceive(_recieveBuffer,0,_recieveBuffer.Length,SocketFlags.None,new AsyncCallback(ReceiveCallback),null);
+            }
+        }
+        catch (SocketException ex)
+        {
+            if(onSocketConnectFail != null){
+                onSocketConnectFail(ex.Message); 
+                _clientSocket = null;
+            }
+            
+        }
+    }
+
+    private void ReceiveCallback(IAsyncResult AR)
+    {
+        //Check how much bytes are recieved and call EndRecieve to finish the read
+        SocketError errorCode;
+        int received = _clientSocket.EndReceive(AR,out errorCode); 
+        if(received <= 0)
+            return;
+        
+        //Copy the recieved data into new buffer , to avoid null bytes
+        byte[] recData = new byte[received];
+        System.Buffer.BlockCopy(_recieveBuffer,0,recData,0,received);
+        
+        bool messageReceived = false;
+
+        for (int i = 0; i < recData.Length; i++)  {
+            //Check if incoming bytes are linebreak characters ("\n")
+            if (recData [i] != 10) {
+                //If data isn't linebreak, append byte to socketResponse string.
+                socketResponse += System.Text.Encoding.UTF8.GetString (recData,i,1);
+            } else {
+                //A linebreak completes a message, which is queued to be dispatched as an event (see FixedUpdate)
+                messageReceived = true;
+                if(socketResponse != String.Empty){
+                    messages.Add(socketResponse);
+                } 
+
+                //reset socketResponse to start a new message;
+                socketResponse = System.String.Empty;
+            }
+        }
+        
+        _clientSocket.BeginReceive(_recieveBuffer,0,_recieveBuffer.Length,SocketFlags.None,new AsyncCallback(ReceiveCallback),null);
+    }
+    
+    public void writeSocket(string dataToSend){
+        
+        dataToSend += "\r\n"; 
+        
+        Byte[] sendBytes = Encoding.UTF8.GetBytes(dataToSend);
+        
+        SocketAsyncEventArgs socketEventArg = new SocketAsyncEventArgs();
+        socketEventArg.SetBuffer (sendBytes, 0, sendBytes.Length);
+        _clientSocket.SendAsync (socketEventArg);
+    }
+    
+    public void closeSocket(){
+        if(socketReady){
+            try{
+                _clientSocket.Shutdown(SocketShutdown.Both);
+                _clientSocket.BeginDisconnect(true,new AsyncCallback(DisconnectCallBack),null);
+            }
+            catch(SocketException)
+            {
+                socketReady = false;
+            }
+        }
+    }
+    
+    void DisconnectCallBack(IAsyncResult AR){
+        _clientSocket.EndDisconnect(AR);
+        socketReady = false;
+    }
+}

@@ -1,0 +1,39 @@
+/*
+ * Fades a dance sprite once LevelUpEffectCtrl sets AddAlphaEffect, and reports the animation's
+ * last frame back to that controller.
+ */
+using UnityEngine;
+
+public class SunnyDanceCtrl : MonoBehaviour{
+
+    SpriteRenderer spriteRenderer;
+    Color A;
+    Color B;
+    float speed = 1.0f;
+    public bool AddAlphaEffect = false;
+
+    void Start ()
+    {
+		spriteRenderer = GetComponent<SpriteRenderer>();
+		A = spriteRenderer.color;
+		// B is the starting color with zero alpha, the target of the fade.
+		B = new Color(A.r, A.g, A.b, 0);
+    }
+
+    void Update ()
+    {
+		if(!AddAlphaEffect)
+		{
+			return;
+		}
+		spriteRenderer.color = Color.Lerp(A, B, Mathf.Max(Time.deltaTime* speed,1));
+    }
+	/// <summary>
+	/// Resets sortingOrder to 0, then notifies the LevelUpEffectCtrl two levels up.
+	/// </summary>
+	void AtLastFrame()
+	{
+		transform.GetComponent<SpriteRenderer>().sortingOrder = 0;
+		transform.parent.parent.GetComponent<LevelUpEffectCtrl>().OnSunnyAdded();
+	}
+}
