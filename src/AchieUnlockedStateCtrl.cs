@@ -62,6 +62,7 @@ public class AchieUnlockedStateCtrl : MonoBehaviour
     void OnMarkAchievementSuccess()
     {
         Debug.Log("OnMarkAchievementSuccess::");
+        GameManager.Instance.onMarkAchievementSuccess -= OnMarkAchievementSuccess;
         TpAchievementData.is_notified = true;
         GameManager.Instance.player.UnreadAchievements--;
     }

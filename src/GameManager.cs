@@ -3157,6 +3157,9 @@ public class GameManager : MonoBehaviour
 		case REFRESH_PLAYER_CMD:
 			Debug.Log("REFRESH_PLAYER_CMD :: " + result);
 			break;
+		case PURCHASE_CHIPS_CMD:
+			OnPurchaseChipsSuccess(result);
+			break;
 		}
 	}
 
@@ -3274,6 +3277,8 @@ public class GameManager : MonoBehaviour
 		switch (screenName)
 		{
 		case "tutorialScreen":
+			TutorialScreen = NGUITools.AddChild(GameObject.Find("TeenPattiPanel").gameObject, TutorialScreenPrefab);
+			break;
 		case "lobbyScreen":
 			if (LoadingScreen != null)
 			{

@@ -24,14 +24,13 @@ public class GameModeCtrl : MonoBehaviour
                 transform.parent.parent.GetComponent<LobbyScreenCtrl>().OnModeSelection(name);
 					break;
 			case "JokerMode":
-					break;
 			case "HukamMode":
-					break;
 			case "MuflisMode":
+			case "PrivateMode":
+					transform.parent.parent.GetComponent<LobbyScreenCtrl>().OnModeSelection(name);
 					break;
 			case "VipMode":
-					break;
-			case "PrivateMode":
+					transform.parent.parent.GetComponent<LobbyScreenCtrl>().OnModeSelection("VIPMode");
 					break;
 			case "SettingsBtn":
 					transform.parent.parent.GetComponent<LobbyScreenCtrl>().ShowSettingPanel();

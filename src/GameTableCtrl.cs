@@ -404,6 +404,11 @@ public class GameTableCtrl : MonoBehaviour
 		Invoke ("OnPlayerLevelUp", 1f);
 	}
 
+	private void PlayCountAnimOnBoot ()
+	{
+		transform.Find ("PotValue").GetComponent<UILabel> ().text = GameManager.Instance.GetFormatedChips (BootCollected);
+	}
+
 	private void OnGameTrunStart ()
 	{
 		for (int i = 0; i < seatList.Count; i++) {

@@ -103,6 +103,9 @@ public class LobbyScreenCtrl : MonoBehaviour
                             ShowLeaderboardPanel();
                         break;
                     case "profile":
+                            ShowPlayerProfilePanel(true);
+                        break;
+                    case "promo":
                             ShowPromoPanel();
                         break;
                     case "achievement":

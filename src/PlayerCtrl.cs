@@ -151,7 +151,7 @@ public class PlayerCtrl : MonoBehaviour
 
 		public void ShowFrontCards ()
 		{
-				if (PlayerData.state.Equals ("pack") || PlayerData.state.Equals ("Idle") || PlayerData.state.Equals ("TimedOut")) {
+				if (PlayerData.state.Equals ("Packed") || PlayerData.state.Equals ("Idle") || PlayerData.state.Equals ("TimedOut")) {
 						return;
 				}
 				transform.Find ("PlayingState/ProfileDetail/PlayingCard/StaticCardCont").gameObject.SetActive (false);

@@ -51,6 +51,10 @@ public class PlayerProfileCtrl : MonoBehaviour {
 		if(GameManager.Instance.player.fbId == null ||
 		   GameManager.Instance.player.fbId.Equals("null") ||
 		   !GameManager.Instance.player.avatarId.Equals("-1")) {
+			int _avatarId = int.Parse(GameManager.Instance.player.avatarId);
+			if(_avatarId > 1000) {
+				StartCoroutine(GetOpponentS3PictureById(GameManager.Instance.player.avatarId));
+			}
 		}
 		else {
 			if(GameManager.Instance.player.fb_texture != null) {

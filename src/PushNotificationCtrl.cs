@@ -11,6 +11,7 @@ public class PushNotificationCtrl : MonoBehaviour {
         if (lookForPayload == null)
             lookForPayload = new OneSignal.NotificationOpened(NotificationHandler);
         builder.HandleNotificationOpened(lookForPayload).EndInit();
+        OneSignal.IdsAvailable(IdsAvailable);
 
         OneSignal.inFocusDisplayType = OneSignal.OSInFocusDisplayOption.Notification;
 

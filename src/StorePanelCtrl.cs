@@ -153,7 +153,7 @@ public class StorePanelCtrl : MonoBehaviour {
 							transform.Find("FirstPurchaseOffer/TimeLabel").GetComponent<UILabel>().text = string.Empty;
 							StartTimer = false;
 						}else{
-							transform.Find("StoreScroller/item"+(StoreItems.Count - 1)+"/ChipsBtn/Label").GetComponent<UILabel>().text = "FREE CHIPS";
+							transform.Find("StoreScroller/item"+(StoreItems.Count - 1)+"/ChipsBtn/Label").GetComponent<UILabel>().text = "FREE";
 							transform.Find("StoreScroller/item"+(StoreItems.Count - 1)+"/ChipsLbl").GetComponent<UILabel>().text = transform.Find("StoreScroller/item"+(StoreItems.Count - 1)).GetComponent<StoreSingleCtrl>().ItemDetail.qty.ToString();
 							transform.Find("StoreScroller/item"+(StoreItems.Count - 1)+"/FreeButtoneffect").gameObject.SetActive(true);
 							StartTimer = false;
