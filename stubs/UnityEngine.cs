@@ -29,7 +29,6 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().Name + ")";
         // Destroy takes effect at the end of the frame.
         public static void Destroy(Object obj) { if (!Dead(obj)) Engine.destroyQueue.Add(obj); }
-        public static void DestroyImmediate(Object obj) { if (!Dead(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
         public static Object Instantiate(Object original) => Engine.Clone(original, null);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
@@ -95,7 +94,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { foreach (var c in Engine.coroutines) if (c.owner == this && c.method == methodName) c.Stop(); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.coroutines) if (c.owner == this && c.routine == routine) c.Stop(); }
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -274,8 +272,6 @@ namespace UnityEngine
         public readonly float min, max;
         public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
     }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
     public class UnityException : Exception
     {
@@ -512,7 +508,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; }
     }
-    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
     public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
     public static class Input
@@ -704,15 +699,6 @@ namespace UnityEngine
     }
 
     // ---------- WWW: real HTTP ----------
-    public sealed class WWWForm
-    {
-        readonly List<string> fields = new List<string>();
-        public void AddField(string fieldName, string value) => fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields));
-        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
-    }
-
     sealed class EnvProxy : System.Net.IWebProxy
     {
         internal static Uri Current { get { var p = Environment.GetEnvironmentVariable("http_proxy"); return string.IsNullOrEmpty(p) ? null : new Uri(p); } }
@@ -733,7 +719,6 @@ namespace UnityEngine
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, (byte[])null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         // GET, or POST when there is data.
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
