@@ -174,7 +174,7 @@ namespace UnityEngine
         internal static Component AddComponent(GameObject g, Type type)
         {
             if (type == typeof(Transform)) return g.tr;
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = New(type);
             c.go = g;
             g.comps.Add(c);
             if (c is MonoBehaviour b) { behaviours.Add(b); if (g.activeInHierarchy) Wake(b); }
@@ -277,10 +277,18 @@ namespace UnityEngine
             else o.destroyed = true;
         }
 
+        // A script's constructor may take only optional parameters (SharingManager's does): they get their defaults.
+        static Component New(Type t)
+        {
+            var k = t.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).OrderBy(x => x.GetParameters().Length).First();
+            return (Component)k.Invoke(k.GetParameters().Select(x => x.DefaultValue).ToArray());
+        }
+
         static void DestroyTree(GameObject g)
         {
-            foreach (var ch in g.tr.children.ToList()) DestroyTree(ch.go);
+            // The object's own OnDestroy runs first, while its children can still be found.
             foreach (var c in g.comps.ToList()) { if (c is MonoBehaviour b) Gone(b); c.destroyed = true; }
+            foreach (var ch in g.tr.children.ToList()) DestroyTree(ch.go);
             g.destroyed = true;
         }
 
@@ -418,7 +426,7 @@ namespace UnityEngine
             foreach (var c in src.comps)
             {
                 if (c is Transform || c.destroyed) continue;
-                var n = (Component)Activator.CreateInstance(c.GetType(), true);
+                var n = New(c.GetType());
                 n.go = g; g.comps.Add(n); map[c] = n;
                 if (n is MonoBehaviour b) behaviours.Add(b);
             }
