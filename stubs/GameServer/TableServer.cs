@@ -72,7 +72,7 @@ namespace GameServer
 
 		private void StartTcp()
 		{
-			listener = new TcpListener(IPAddress.Loopback, Settings.TcpPort);
+			listener = new TcpListener(IPAddress.Parse(Settings.TableIp), Settings.TcpPort);   // the address games/new hands out
 			listener.Start();
 			new Thread(AcceptLoop) { IsBackground = true, Name = "GameServer accept" }.Start();
 		}

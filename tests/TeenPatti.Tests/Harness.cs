@@ -13,7 +13,9 @@ using Xunit;
 
 public sealed class Harness : IDisposable
 {
-    public const int HttpPort = 28080;
+    // Another loopback address and port (TEST_TABLE_IP, TEST_HTTP_PORT) let a second checkout run its tests at the same time.
+    public static readonly int HttpPort = int.Parse(Environment.GetEnvironmentVariable("TEST_HTTP_PORT") ?? "28080");
+    static readonly string TableIp = Environment.GetEnvironmentVariable("TEST_TABLE_IP") ?? "127.0.0.1";
     public const string Panel = "Camera/Anchor/TeenPattiPanel";
     public readonly StandInServer Server;   // null when started without the server
     public readonly string PrefsFolder = Directory.CreateTempSubdirectory("teenpatti-test-").FullName;
@@ -23,7 +25,7 @@ public sealed class Harness : IDisposable
     {
         if (withServer)
         {
-            Server = new StandInServer(new ServerSettings { HttpPort = HttpPort });
+            Server = new StandInServer(new ServerSettings { HttpPort = HttpPort, TableIp = TableIp });
             Server.Start();
         }
         // Without the server nothing listens on the proxy port, as when the network is down.
