@@ -77,6 +77,7 @@ public static class Scene
         "TournamentPopup | TournamentPopupCtrl",
         "PrivateTable | PrivateTableCtrl AudioSource",
         "PrivateTable/{CreateTableBtn,HistoryTableBtn} | PrivateTabCtrl",
+        "PrivateTable/CreateTableCont/SetAmountCont/BootSlider | UISlider",
         // table panels and effects
         "InGameAchievementPopup | InGameAchievementCtrl AudioSource",
         "ChatPanel | ChatPanelCtrl",
@@ -125,6 +126,7 @@ public static class Scene
         "LobbyScreenCtrl.PromoPanelPrefab = VideoPromoPanel", "LobbyScreenCtrl.KickMsgPanelPrefab = KickMsgPanel",
         "LobbyScreenCtrl.FConnectPanelPrefab = FConnectPanel", "LobbyScreenCtrl.InGameNewsPanelPrefab = InGameNewsPanel",
         "LobbyScreenCtrl.TournamentPopupPrefab = TournamentPopup", "LobbyScreenCtrl.PrivateTablePrefab = PrivateTable",
+        "UISlider.eventReceiver = PrivateTable",   // the boot slider sends OnSliderChange to its panel
         "GameplayManager.InGameAchievementPopupPrefab = InGameAchievementPopup", "GameplayManager.ChatPanelPrefab = ChatPanel",
         "GameplayManager.StorePanelPrefab = Store", "GameplayManager.WinAnimationPrefab = WinAnimation",
         "GameplayManager.SideShowPanelPrefab = SideshowPanel", "GameplayManager.InfoPanelPrefab = InfoPanel",

@@ -231,6 +231,20 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>Kicks a seated player: sends -3 with kicked (protocol.md §3) and frees the seat. False when not seated.</summary>
+		public bool Kick(string playerId)
+		{
+			lock (State)
+			{
+				GameTable t = State.TableOf(playerId);
+				GameSeat s = t?.SeatOf(playerId);
+				if (s == null || s.Conn == null) return false;
+				Send(s.Conn, Obj("c", "-3", "kicked", true, "busted", false));
+				RemoveSeat(t, s);
+				return true;
+			}
+		}
+
 		/// <summary>Unlocks an achievement card (e.g. "14H") for a player; sends -33 when seated.</summary>
 		public void UnlockAchievement(string playerId, string card)
 		{
