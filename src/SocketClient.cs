@@ -46,7 +46,8 @@ public class SocketClient : MonoBehaviour
     {
         try
         {
-            if(_clientSocket == null){
+            // A socket closed by closeSocket can't connect again: the next table gets a new one.
+            if(_clientSocket == null || !socketReady){
                 _clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             }
 

@@ -220,11 +220,12 @@ public class LobbyModeTests : IDisposable
         h.RunUntil(() => false, 1);   // the lobby's start leaves the panel open
         Assert.True(Scene.Find(Lobby + "/KickMsgPanel(Clone)") != null);
 
-        // Accept asks for a table of the last mode again, with no boot (the server picks it). Only the request is
-        // checked: SocketClient reconnects its socket after Disconnect(reuseSocket: true), which .NET refuses.
+        // Accept asks for a table of the last mode again, with no boot (the server picks it), and sits there.
         int vipJoins = h.Requests.Count(p => p == "/games/new/VIP");
         h.Click(Lobby + "/KickMsgPanel(Clone)/AcceptBtn", "KickMsgPanelCtrl");
         Assert.True(h.RunUntil(() => h.Requests.Count(p => p == "/games/new/VIP") == vipJoins + 1), "rejoin asked");
         Assert.EndsWith("boot=", h.Server.State.RequestLog().Last(r => r.Path == "/games/new/VIP").Query);
+        Assert.True(h.RunUntil(AtTable), "back at a table");
+        Assert.Equal("VIP", gm.table.variation);
     }
 }
