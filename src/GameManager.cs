@@ -420,7 +420,6 @@ public class GameManager : MonoBehaviour
 			else if (GameplayScreen != null)
 			{
 				RefreshPlayerChips();
-				player.chipsBal += int.Parse((string)json["bought"]);
 				GameplayScreen.GetComponent<GameplayManager>().UpdateTopBarDetail();
 			}
 		}

@@ -21,11 +21,14 @@ public sealed class Harness : IDisposable
     public readonly string PrefsFolder = Directory.CreateTempSubdirectory("teenpatti-test-").FullName;
     readonly List<string> output = new List<string>();
 
-    public Harness(bool withServer = true)
+    // settings: changes to the server's test timings, where a test needs others.
+    public Harness(bool withServer = true, Action<ServerSettings> settings = null)
     {
         if (withServer)
         {
-            Server = new StandInServer(new ServerSettings { HttpPort = HttpPort, TableIp = TableIp });
+            var s = new ServerSettings { HttpPort = HttpPort, TableIp = TableIp };
+            settings?.Invoke(s);
+            Server = new StandInServer(s);
             Server.Start();
         }
         // Without the server nothing listens on the proxy port, as when the network is down.
