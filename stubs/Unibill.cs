@@ -71,6 +71,14 @@ public static class Unibiller
 		if (onPurchaseComplete != null) onPurchaseComplete(purchasable);
 	}
 
+	// A new start of the app (Host.Reset): the handlers and items of the last start are dropped.
+	internal static void Reset()
+	{
+		onBillerReady = null; onPurchaseComplete = null; onPurchaseFailed = null; onPurchaseRefunded = null; onTransactionsRestored = null;
+		Initialised = false;
+		items.Clear();
+	}
+
 	public static void restoreTransactions()
 	{
 		Say("transactions restored: none");

@@ -30,6 +30,7 @@ namespace UnityEngine
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0; Time.timeScale = 1; Time.frameCount = 0;
             fixedAcc = 0; backPending = false; Input.backPressed = false; RenderTexture.active = null;
             PlayerPrefs.Reload();
+            Unibiller.Reset();
         }
 
         // One frame: Start, FixedUpdate (60 Hz, as many as fit), Update, invokes and coroutines, LateUpdate, then Destroy.

@@ -40,6 +40,8 @@ public class TableServiceTests
     {
         using var h = Seated();
         string me = Gm.player.tpId;
+        using var other = new OtherPlayer(h, "p77", "Ravi");
+        Assert.True(Until(h, () => Gm.table.players.Count == 3), "the other player seated (-4)");
         h.Click(G + "/TopBarCont/RightAnchor/ChatBtn", "GameplayActionCtrl");
         const string chat = G + "/ChatPanel(Clone)";
         Assert.False(Gone(chat));
@@ -63,16 +65,52 @@ public class TableServiceTests
         Assert.Equal("WELL DONE YOU", PlayerPrefs.GetString(me + "recent_msg1"));
         Assert.True(Until(h, () => Gone(chat)), "chat panel closed");
 
-        // Opened again: the history holds both lines and the quick list starts with the recent message.
+        // Every seat gets the messages: the other player's socket got both, and its own message comes to its seat.
+        Assert.Equal(new[] { "GOOD GAME", "Well done you" }, other.ChatsFrom(me, 2));
+        other.Send("{\"c\":\"19\",\"message\":\"Namaste\"}");
+        Assert.True(Until(h, () => Gm.ChatList.Count == 3), "the other player's chat");
+        Assert.Equal("Ravi", Gm.ChatList[2].playerName);
+        Assert.Equal("NAMASTE", h.Label(G + "/p77/Label"));
+        Assert.Contains(new[] { 1, 2, 4, 5 }.Select(Seat), x => x.PlayerData?.tpId == "p77");
+
+        // Opened again: the history holds the lines and the quick list starts with the recent message.
         h.Click(G + "/TopBarCont/RightAnchor/ChatBtn", "GameplayActionCtrl");
         Until(h, () => false, 0.1f);
         string history = h.Label(chat + "/ChatMessagesScroller/ChatMessages");
         string name = Gm.player.name.ToUpper();
         Assert.Contains(name + ": [00FFFF]GOOD GAME", history);
         Assert.Contains(name + ": [00FFFF]WELL DONE YOU", history);
+        Assert.Contains("RAVI: [00FFFF]NAMASTE", history);
         Assert.Equal("WELL DONE YOU", h.Label(chat + "/QuickChatScroller/WELL DONE YOU/QuickChatDynamicBtn/Label"));
         h.Click(chat + "/CloseBtnTexture", "ChatOptCtrl");
         Assert.True(Until(h, () => Gone(chat)), "closed by its close button");
+    }
+
+    // A second player at the same table on a plain socket: an account on the server, then JOIN (2) to the table.
+    sealed class OtherPlayer : IDisposable
+    {
+        readonly System.Net.Sockets.TcpClient tcp;
+        readonly StreamReader reader;
+        public OtherPlayer(Harness h, string id, string name)
+        {
+            lock (h.Server.State) h.Server.State.Accounts.Add(new Account { Id = id, Token = "tok" + id, Name = name, Chips = 10000 });
+            tcp = new System.Net.Sockets.TcpClient(Environment.GetEnvironmentVariable("TEST_TABLE_IP") ?? "127.0.0.1", h.Server.Settings.TcpPort) { ReceiveTimeout = 10000 };
+            reader = new StreamReader(tcp.GetStream());
+            Send("{\"c\":\"2\",\"tid\":\"" + Gm.table.id + "\",\"tok\":\"tok" + id + "\"}");
+        }
+        public void Send(string line) { var b = System.Text.Encoding.ASCII.GetBytes(line + "\n"); tcp.GetStream().Write(b, 0, b.Length); }
+        // The next n chat messages (-19) from the given player that reached this socket.
+        public string[] ChatsFrom(string playerId, int n)
+        {
+            var got = new System.Collections.Generic.List<string>();
+            while (got.Count < n)
+            {
+                var m = SimpleJSON.JSON.Parse(reader.ReadLine());
+                if (m["c"].Value == "-19" && m["from_player"].Value == playerId) got.Add(m["message"].Value);
+            }
+            return got.ToArray();
+        }
+        public void Dispose() => tcp.Dispose();
     }
 
     [Fact]
@@ -161,6 +199,11 @@ public class TableServiceTests
         Assert.Contains(h.Requests, p => p.EndsWith("/account/profile/" + opp.PlayerData.tpId));
         Assert.Equal(opp.PlayerData.chipsBal.ToString("n0"), h.Label(profile + "/ProfileInfo/BalanceVal"));
         Assert.Equal(opp.PlayerData.level.ToString("n0"), h.Label(profile + "/ProfileInfo/LevelVal"));
+        // From another player's profile, a gift to them.
+        Assert.True(h.Active(profile + "/ActionsContainer/GiftBtn"));
+        h.Click(profile + "/ActionsContainer/GiftBtn", "ProfileActionCtrl");
+        Assert.Equal(opp.PlayerData.tpId, Scene.Find(G + "/GiftPanel(Clone)").GetComponent<GiftPanelCtrl>().SendGiftTo);
+        Assert.True(Until(h, () => Gone(profile)), "the profile closed for the gift panel");
 
         // J18: an empty seat asks for an invite to this table and opens the invite panel.
         var empty = new[] { 1, 2, 4, 5 }.Select(Seat).First(s => s.PlayerData == null);
@@ -168,7 +211,11 @@ public class TableServiceTests
         Assert.True(Until(h, () => Gm.GameInviteVal.table_id == Gm.table.id), "games/invite");
         Assert.True(h.Requested("/games/invite"));
         Assert.False(Gone(G + "/InvitePanel(Clone)"));
-        Assert.True(Until(h, () => Gone(profile)), "the profile closed for the invite");
+        Assert.True(Until(h, () => Gone(G + "/GiftPanel(Clone)")), "the gift panel closed for the invite");
+        // Its Twitter button shares an invite link to this table.
+        h.Click(G + "/InvitePanel(Clone)/TwitterBtn", "InviteOptCtrl");
+        Assert.True(Until(h, () => h.Output.Any(l => l.Contains("twitter.com/share"))), "twitter opened");
+        Assert.Contains(h.Server.State.RequestLog(), r => r.Path.EndsWith("/games/invite") && r.Body.Contains("Twitter") && r.Body.Contains(Gm.table.id));
     }
 
     [Fact]
@@ -240,6 +287,12 @@ public class TableServiceTests
         Assert.Equal(before + 1000, ServerChips(h));
         Assert.Equal(Gm.GetFormatedChips(before + 1000), TopBarChips);
 
+        // Unpaid (the billing stand-in's answer): nothing is bought.
+        h.Click(store + "/StoreScroller/item0/ChipsBtn", "StoreOptCtrl");
+        Assert.False(Gm.Preloader.activeSelf);
+        Assert.False(h.Requested("/store/buy"));
+        Assert.Equal(before + 1000, Gm.player.chipsBal);
+
         // A paid purchase: the server credits the pack and pushes -21 (chips, packAmount) to the table.
         Unibiller.TestStore = item => "{\"orderId\":\"GPA.1\",\"productId\":\"" + item.Id + "\"}";
         try
@@ -305,7 +358,8 @@ public class TableServiceTests
     public void FirstGameTipsPingReplyAndTheBackgroundTapThatClosesAPanel()
     {
         using var h = Seated(s => s.PingSeconds = 1);
-        Assert.True(Until(h, () => h.Label(G + "/TootTipPopup(Clone)/Label") == "THIS IS YOU", 10), "first tip after 5 s");
+        // Shown 5 s after the table opens, for 3 s: the screen's output keeps it.
+        Assert.True(Until(h, () => h.Output.Contains(G + "/TootTipPopup(Clone)/Label = THIS IS YOU")), "first tip");
         Assert.True(Until(h, () => Sent(h, "26") > 0), "ping answered");
         Assert.Contains(h.Server.State.PacketLog(), p => !p.Incoming && p.Text.Contains("\"c\":\"-26\""));
 
