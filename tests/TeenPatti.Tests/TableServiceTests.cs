@@ -340,6 +340,11 @@ public class TableServiceTests
         Assert.True(Until(h, () => !Gone(panel)), "-33 panel");
         Assert.Equal("A", h.Label(panel + "/AchievementContain/CardVal"));
         Assert.Equal("ACE OF HEARTS", h.Label(panel + "/AchievementContain/AchievementName"));
+        // Its buttons: a Twitter share of the card, then close.
+        h.Click(panel + "/AchievementContain/TwitterBtn", "AchievementDetailOtpCtrl");
+        Assert.True(Until(h, () => h.Output.Any(l => l.Contains("twitter.com/share"))), "twitter opened");
+        h.Click(panel + "/AchievementContain/CloseBtn", "AchievementDetailOtpCtrl");
+        Assert.True(Gone(panel));
     }
 
     [Fact]
