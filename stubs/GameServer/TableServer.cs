@@ -392,7 +392,7 @@ namespace GameServer
 		}
 
 		// The bot sees its cards on its third turn and bets the minimum; it asks for a show once allowed after
-		// BotShowAfterTurns own turns; it packs when out of chips. It accepts every side show.
+		// BotShowAfterTurns own turns; it packs when out of chips. It accepts a side show (BotAcceptsSideShow) or declines it.
 		private void BotPlay(GameTable t, GameSeat s)
 		{
 			if (t.Turn != s || t.State != GameTable.TurnInProgress) return;
@@ -454,7 +454,7 @@ namespace GameServer
 			GameSeat to = Neighbour(t, s, -1);
 			t.SsFrom = s; t.SsTo = to;
 			Broadcast(t, Obj("c", "-14", "requested_by", s.Acc.Id, "requested_to", to.Acc.Id, "time_remain", (int)Settings.SideShowSeconds));
-			if (to.Acc.IsBot) At(t, Settings.OpponentDelaySeconds, () => SideShowAnswer(t, to, true));
+			if (to.Acc.IsBot) At(t, Settings.OpponentDelaySeconds, () => SideShowAnswer(t, to, Settings.BotAcceptsSideShow));
 			else At(t, Settings.SideShowSeconds, () => SideShowAnswer(t, to, false));
 		}
 
@@ -494,7 +494,7 @@ namespace GameServer
 				"game_over_reason", reason, "winner_hand_type", "high_card", "variation", t.Variation,
 				"govr_players", new JsonArray(t.Seats.Select(s => (JsonNode)Obj("player_id", s.Acc.Id, "chips_balance", s.Acc.Chips, "player_level", s.Acc.Level,
 					"level_up_in", s.Acc.LevelUpIn, "player_state", s.State, "player_xp", s.Acc.Xp,
-					"player_hand", (reveal && s.State == "Active" ? Arr(s.Cards) : new JsonArray()).Text())).ToArray()));
+					"player_hand", ((reveal && s.State == "Active") || (Settings.PackedHands && s.State == "Packed") ? Arr(s.Cards) : new JsonArray()).Text())).ToArray()));
 			BroadcastState(t, extra);
 			foreach (Account a in levelled) Send(ConnectionOf(a.Id), Obj("c", "-22", "level", a.Level, "xp", a.Xp, "level_up_in", a.LevelUpIn));
 			// Achievement rule: a win unlocks the achievement of the winner's highest card.

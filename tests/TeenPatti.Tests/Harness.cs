@@ -21,11 +21,14 @@ public sealed class Harness : IDisposable
     public readonly string PrefsFolder = Directory.CreateTempSubdirectory("teenpatti-test-").FullName;
     readonly List<string> output = new List<string>();
 
-    public Harness(bool withServer = true)
+    // settings: the server's timings and rules a test needs (its address and port are set here).
+    public Harness(bool withServer = true, ServerSettings settings = null)
     {
         if (withServer)
         {
-            Server = new StandInServer(new ServerSettings { HttpPort = HttpPort, TableIp = TableIp });
+            settings ??= new ServerSettings();
+            settings.HttpPort = HttpPort; settings.TableIp = TableIp;
+            Server = new StandInServer(settings);
             Server.Start();
         }
         // Without the server nothing listens on the proxy port, as when the network is down.
