@@ -24,6 +24,7 @@ namespace GameServer
 		public bool AddBots = true;       // join seats a server-side opponent when the player would be alone
 		public int BotShowAfterTurns = 3; // the bot asks for a show once allowed and after this many own turns
 		public bool BotAcceptsSideShow = true; // a bot asked for a side show accepts it, else declines
+		public bool BotAsksSideShow = false;   // a bot asks for a side show once allowed
 		public bool PackedHands = false;  // game over also sends the hands of packed players (the client keeps them face down)
 		public int Seed = 0;              // card shuffling; 0 = random
 	}

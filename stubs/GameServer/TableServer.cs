@@ -392,13 +392,15 @@ namespace GameServer
 		}
 
 		// The bot sees its cards on its third turn and bets the minimum; it asks for a show once allowed after
-		// BotShowAfterTurns own turns; it packs when out of chips. It accepts a side show (BotAcceptsSideShow) or declines it.
+		// BotShowAfterTurns own turns, and for a side show once allowed (BotAsksSideShow); it packs when out of chips.
+		// It accepts a side show (BotAcceptsSideShow) or declines it.
 		private void BotPlay(GameTable t, GameSeat s)
 		{
 			if (t.Turn != s || t.State != GameTable.TurnInProgress) return;
 			if (!s.Seen && s.Turns >= 2) See(t, s);
 			int min = MinBet(t, s);
 			if (CanShow(t, s) && s.Turns >= Settings.BotShowAfterTurns && s.Acc.Chips >= min) ShowOrSideShow(t, s, min);
+			else if (Settings.BotAsksSideShow && CanSideShow(t, s) && s.Acc.Chips >= min) ShowOrSideShow(t, s, min);
 			else if (s.Acc.Chips < min) PackSeat(t, s, false);
 			else Bet(t, s, min);
 		}

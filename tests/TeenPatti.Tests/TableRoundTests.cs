@@ -38,7 +38,6 @@ public class TableRoundTests
     static bool Said(Harness h, string text) => h.Output.Any(l => l.Contains("DealerChatLabel") && l.Contains(text.ToUpper()));
     static string Pot(Harness h) => h.Label(G + "/Table/PotValue");
 
-    static GameTable ServerTable(Harness h) { lock (h.Server.State) return h.Server.State.TableOf(Gm.player.tpId); }
     static GameSeat ServerSeat(Harness h, string id) { lock (h.Server.State) return h.Server.State.TableOf(id)?.SeatOf(id); }
     static string Opponent() => T.players.First(p => p.tpId != Gm.player.tpId).tpId;
     // The bets the player sent, from the server's packet log.
@@ -212,11 +211,12 @@ public class TableRoundTests
     }
 
     [Fact]
-    public void SideShowIsAskedOfTheSeenPlayerBeforeAndDeclinedOrAccepted()
+    public void SideShowIsAskedOfTheSeenNeighbourAndDeclinedOrAcceptedByThePlayer()
     {
         var settings = Quick();
-        settings.BotAcceptsSideShow = false;
-        settings.CountdownSeconds = 3;   // time for the third player to join before the boot
+        settings.BotAcceptsSideShow = false;   // the bots decline, and ask once allowed
+        settings.BotAsksSideShow = true;
+        settings.CountdownSeconds = 3;         // time for the third player to join before the boot
         using var h = Open(settings);
         Wait(h, () => T.players.Count == 2, "opponent");
         // A third player for the round: a side show needs more than two in the hand.
@@ -224,9 +224,12 @@ public class TableRoundTests
         Wait(h, () => T.players.Count == 3, "third player");
         string me = Gm.player.tpId;
         int ownIndex = ServerSeat(h, me).Index;
-        // The server asks the previous active seat round the table.
-        string asked = T.players.Where(p => p.tpId != me).OrderBy(p => (ownIndex - ServerSeat(h, p.tpId).Index + 5) % 5).First().tpId;
+        int Round(string id, int dir) => (dir * (ServerSeat(h, id).Index - ownIndex) + 5) % 5;
+        // The player asks the previous active seat round the table; the next one asks the player.
+        string asked = T.players.Where(p => p.tpId != me).OrderBy(p => Round(p.tpId, -1)).First().tpId;
+        string asker = T.players.Where(p => p.tpId != me).OrderBy(p => Round(p.tpId, 1)).First().tpId;
         string askedName = T.players.First(p => p.tpId == asked).name;
+        const string panel = G + "/SideshowPanel(Clone)";
 
         // First turn: see and chaal. Second turn: the asked player has not seen, so the greyed button sends nothing.
         Wait(h, () => MyTurn(h), "own turn");
@@ -243,7 +246,15 @@ public class TableRoundTests
         Assert.True(h.Active(Control.TrimEnd('/')));
         h.Click(Control + "ChaalBtn", "GameplayActionCtrl");
 
-        // Third turn: the asked player has seen (the bot sees on its third turn); the request is declined.
+        // The next player has seen (the bots see on their third turn) and asks the player, who declines.
+        Wait(h, () => h.Active(panel + "/CancelBtn"), "side show asked of the player");
+        Assert.Equal(asker, Scene.Find(panel).GetComponent<SideShowCtrl>().requested_by);
+        h.Click(panel + "/CancelBtn", "SideShowCtrl");
+        Wait(h, () => Said(h, Gm.DealerChatMessages.SideshowReqDecline.Replace("%NAME1", Gm.player.name)), "declined by the player");
+        Wait(h, () => Scene.Find(panel) == null, "panel closed");
+        Assert.All(T.players, p => Assert.Equal("Active", p.state));
+
+        // Third turn: the player asks the previous player, who has seen now, and is declined.
         Wait(h, () => MyTurn(h), "third turn");
         Assert.True(T.turnData.can_side_show);
         Assert.True(h.Active(Control + "SideShowBtn"));
@@ -256,14 +267,13 @@ public class TableRoundTests
         Assert.False(Part(SeatOf(asked), "PlayingState/SeenState/SideShowEffect").activeSelf);
         Assert.All(T.players, p => Assert.Equal("Active", p.state));
 
-        // Fourth turn: asked again and accepted; the loser packs, the winner gets the side-show win animation.
-        h.Server.Settings.BotAcceptsSideShow = true;
-        Wait(h, () => MyTurn(h), "fourth turn");
-        h.Click(Control + "SideShowBtn", "GameplayActionCtrl");
+        // Asked again, the player accepts: the loser packs, the winner gets the side-show win animation.
+        Wait(h, () => h.Active(panel + "/AcceptBtn"), "asked again");
+        h.Click(panel + "/AcceptBtn", "SideShowCtrl");
         Wait(h, () => T.players.Any(p => p.state == "Packed"), "side show accepted");
         var loser = T.players.Single(p => p.state == "Packed");
-        Assert.Contains(loser.tpId, new[] { me, asked });
-        string winner = loser.tpId == me ? asked : me;
+        Assert.Contains(loser.tpId, new[] { me, asker });
+        string winner = loser.tpId == me ? asker : me;
         Assert.Equal("Packed", ServerSeat(h, loser.tpId).State);
         Assert.True(Part(SeatOf(loser.tpId), "PlayingState/PackState").activeSelf);
         Assert.NotNull(SeatOf(winner).transform.Find("SideShowWinAnimation"));
