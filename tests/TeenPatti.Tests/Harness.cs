@@ -21,14 +21,14 @@ public sealed class Harness : IDisposable
     public readonly string PrefsFolder = Directory.CreateTempSubdirectory("teenpatti-test-").FullName;
     readonly List<string> output = new List<string>();
 
-    // settings: changes to the server's test timings, where a test needs others.
-    public Harness(bool withServer = true, Action<ServerSettings> settings = null)
+    // settings: the server's timings and rules a test needs (its address and port are set here).
+    public Harness(bool withServer = true, ServerSettings settings = null)
     {
         if (withServer)
         {
-            var s = new ServerSettings { HttpPort = HttpPort, TableIp = TableIp };
-            settings?.Invoke(s);
-            Server = new StandInServer(s);
+            settings ??= new ServerSettings();
+            settings.HttpPort = HttpPort; settings.TableIp = TableIp;
+            Server = new StandInServer(settings);
             Server.Start();
         }
         // Without the server nothing listens on the proxy port, as when the network is down.

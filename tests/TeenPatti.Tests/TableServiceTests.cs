@@ -16,7 +16,8 @@ public class TableServiceTests
     // round starts, so chips change only by what the test does.
     static Harness Seated(Action<ServerSettings> settings = null, bool quiet = true)
     {
-        var h = new Harness(settings: s => { if (quiet) s.CountdownSeconds = 600; settings?.Invoke(s); });
+        var s = new ServerSettings(); if (quiet) s.CountdownSeconds = 600; settings?.Invoke(s);
+        var h = new Harness(settings: s);
         h.Start();
         Assert.True(Until(h, () => GameObject.Find("GameplayScreen(Clone)") != null && Opponent() != null), "seated with an opponent");
         return h;
