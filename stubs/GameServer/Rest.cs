@@ -157,7 +157,8 @@ namespace GameServer
 						"beg_date", "2020-01-01", "end_date", "2099-12-31", "gp", true, "amz", true, "ios", true, "enabled", true, "price", p.Price)).ToArray()));
 				case "/store/buy":
 					{
-						Match m = Regex.Match(Str(body, "receipt") ?? "", "\"?productId\"?\\s*:\\s*\"?([A-Za-z0-9_.]+)");
+						// the productId may sit escaped in the JSON text under the receipt's "json" (Google Play receipts)
+						Match m = Regex.Match(Str(body, "receipt") ?? "", "\"?productId\\\\?\"?\\s*:\\s*\\\\?\"?([A-Za-z0-9_.]+)");
 						StorePack p = m.Success ? Packs.FirstOrDefault(x => x.Sku == m.Groups[1].Value) : null;
 						if (p == null) return Obj("result", "error", "message", "INVALID_RECEIPT");
 						me.Chips += p.Chips;
@@ -211,9 +212,10 @@ namespace GameServer
 
 		private JsonObject Config()
 		{
+			// ach_img and lvl_imgs/lvl_imga are paths: the client puts app_url before them
 			return Obj("force_update", false, "owr_val_min", 1000, "owr_val_max", 5000, "owr_cmax", 2, "app_url", AppUrl, "app_tag", "#TeenPatti",
-				"app_name", "Teen Patti", "app_img", AppUrl + "/img/app.png", "ach_img", AppUrl + "/img/ach/%CARD%.png", "lvl_imgs", AppUrl + "/img/lvl/s%LVL%.png",
-				"lvl_imga", AppUrl + "/img/lvl/a%LVL%.png", "min_boot", BootLadder[0], "min_fact", 2, "max_bet_to_boot", 128, "max_pot_to_boot", 1024,
+				"app_name", "Teen Patti", "app_img", AppUrl + "/img/app.png", "ach_img", "/img/ach/%CARD%.png", "lvl_imgs", "/img/lvl/s%LVL%.png",
+				"lvl_imga", "/img/lvl/a%LVL%.png", "min_boot", BootLadder[0], "min_fact", 2, "max_bet_to_boot", 128, "max_pot_to_boot", 1024,
 				"inv_tbl_pv", "Join my private Teen Patti table", "lvl_anim", Arr(new object[] { 2, 5, 10, 20 }), "inv_tbl_fb", "%PLAYER% invites you to a Teen Patti table",
 				"inv_tbl_gn", "Come play Teen Patti at my table", "inv_game", "Come play Teen Patti with me", "brag_lvl", "I reached level %LEVEL% in Teen Patti",
 				"brag_ach", "I unlocked %ACH_NAME% in Teen Patti", "pvt", Obj("max_boot", 10, "min_boot", BootLadder[0], "multiple", 100, "round", 100));
