@@ -34,12 +34,6 @@ public static class Unibiller
 	public static event Action<PurchasableItem> onPurchaseRefunded;
 	public static event Action<bool> onTransactionsRestored;
 
-	// A new start of the app (Host.Reset) drops the subscriptions of the GameManager before it.
-	static Unibiller()
-	{
-		Host.Resetting += () => { onBillerReady = null; onPurchaseComplete = null; onPurchaseFailed = null; onPurchaseRefunded = null; onTransactionsRestored = null; };
-	}
-
 	public static bool Initialised { get; private set; }
 	public static UnibillError[] Errors { get { return new UnibillError[0]; } }
 

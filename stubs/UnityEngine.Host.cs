@@ -21,20 +21,16 @@ namespace UnityEngine
         static float fixedAcc;
         internal static void Print(string line) => Output?.Invoke(line);
 
-        // Raised by Reset, after the scene ends: SDK stand-ins drop static state a new start of the app would not keep.
-        public static event Action Resetting;
-
         // Ends the scene: everything destroyed (OnDestroy called), invokes and coroutines dropped, time and input reset,
         // PlayerPrefs reloaded from their file.
         public static void Reset()
         {
             foreach (var g in Engine.roots.ToList()) Engine.DestroyNow(g);
-            Resetting?.Invoke();
             Engine.roots.Clear(); Engine.behaviours.Clear(); Engine.invokes.Clear(); Engine.coroutines.Clear(); Engine.destroyQueue.Clear();
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0; Time.timeScale = 1; Time.frameCount = 0;
             fixedAcc = 0; backPending = false; Input.backPressed = false; RenderTexture.active = null;
             PlayerPrefs.Reload();
-            Unibiller.Reset();
+            Unibiller.Reset();   // billing's static handlers belong to the scene that ended
         }
 
         // One frame: Start, FixedUpdate (60 Hz, as many as fit), Update, invokes and coroutines, LateUpdate, then Destroy.
