@@ -70,6 +70,8 @@ namespace UnityEngine
             {
                 if (condition()) return true;
                 if (sim >= maxSimSeconds || sw.Elapsed.TotalSeconds >= maxRealSeconds) return false;
+                // Simulated time runs faster than the wall clock: it waits for HTTP answers, as if they came at once.
+                if (WWW.InFlight > 0) { Thread.Sleep(1); continue; }
                 Step();
                 sim += 1f / 60f;
                 Thread.Sleep(1);

@@ -718,12 +718,16 @@ namespace UnityEngine
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
+        // Requests not yet answered: Host.RunUntil holds simulated time while there are any.
+        internal static int InFlight;
+
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         // GET, or POST when there is data.
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
+            System.Threading.Interlocked.Increment(ref InFlight);
             Task.Run(() => Fetch(url, postData, headers));
         }
 
@@ -754,6 +758,7 @@ namespace UnityEngine
             }
             catch (Exception e) { err = e.InnerException?.Message ?? e.Message; }
             done = true;
+            System.Threading.Interlocked.Decrement(ref InFlight);
         }
 
         public bool isDone => done;
