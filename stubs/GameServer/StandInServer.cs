@@ -1,4 +1,4 @@
-// Stand-in for the game's REST API and TCP table server (see /work/shared/refs/protocol.md).
+// Stand-in for the game's REST API and TCP table server (see ../shared/refs/protocol.md).
 // HTTP: an HTTP proxy on 127.0.0.1:HttpPort answering the client's fixed host names (Rest.cs).
 // TCP: the table server on 127.0.0.1:TcpPort with server-side opponents (TableServer.cs).
 // Usable as a program (prints its ports, runs until killed) or in-process: new StandInServer(settings).Start().
