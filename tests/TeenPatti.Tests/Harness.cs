@@ -44,6 +44,19 @@ public sealed class Harness : IDisposable
         Scene.Build();
     }
 
+    // A returning guest: the first start registers them (a new guest is seated at a table), atServer then changes their
+    // account on the server, and the second start logs them in to the lobby. Returns their id.
+    public string ReturningGuestToLobby(Action<Account> atServer = null)
+    {
+        Start();
+        Assert.True(RunUntil(() => PlayerPrefs.HasKey("tp_player_id")), "registered");
+        string id = PlayerPrefs.GetString("tp_player_id");
+        if (atServer != null) lock (Server.State) atServer(Server.State.ById(id));
+        Start();
+        Assert.True(RunUntil(() => Label(Panel + "/LobbyScreen(Clone)/CenterAnchor/ChipsLabel") != null), "lobby");
+        return id;
+    }
+
     public bool RunUntil(Func<bool> condition, float maxSimSeconds = 60, double maxRealSeconds = 30) =>
         Host.RunUntil(condition, maxSimSeconds, maxRealSeconds);
 

@@ -24,13 +24,7 @@ public class LobbyLoginTests : IDisposable
     internal static bool InLobby(Harness h) => h.Label(Lobby + "/CenterAnchor/ChipsLabel") != null;
 
     // A guest in the lobby: the first start registers them (and seats them), the second logs them in to the lobby.
-    internal static void ToLobby(Harness h)
-    {
-        h.Start();
-        Assert.True(h.RunUntil(() => PlayerPrefs.HasKey("tp_player_id")), "registered");
-        h.Start();
-        Assert.True(h.RunUntil(() => InLobby(h)), "lobby");
-    }
+    internal static void ToLobby(Harness h) => h.ReturningGuestToLobby();
 
     // Settings, then its Facebook button while it reads LOGIN: the guest becomes a Facebook player.
     internal static void UpgradeFromSettings(Harness h)

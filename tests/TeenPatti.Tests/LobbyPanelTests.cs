@@ -17,12 +17,7 @@ public class LobbyPanelTests
     // counts that answer as its own and fills its rows before the packs arrive.
     static string OpenLobby(Harness h, Action<Account> atServer = null)
     {
-        h.Start();
-        Assert.True(h.RunUntil(() => PlayerPrefs.HasKey("tp_player_id")), "registered");
-        string id = PlayerPrefs.GetString("tp_player_id");
-        if (atServer != null) lock (h.Server.State) atServer(h.Server.State.ById(id));
-        h.Start();
-        Assert.True(h.RunUntil(() => h.Label(Lobby + "/CenterAnchor/ChipsLabel") != null), "lobby");
+        string id = h.ReturningGuestToLobby(atServer);
         Assert.True(h.RunUntil(() => h.Active(Lobby + "/BonusAnimSprite")), "bonus checked");
         return id;
     }

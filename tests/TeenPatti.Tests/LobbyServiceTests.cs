@@ -17,13 +17,10 @@ public class LobbyServiceTests
     const string Nuf = Tutorial + "/NUF";
     const string Carousel = "CarouselContainer/Carousel Root (2D)";
 
-    // A returning guest: the first start registers, the second logs in to the lobby; between (server state, player id) runs before the second.
-    static GameManager ToLobby(Harness h, Action<ServerState, string> between = null)
+    // A returning guest in the lobby once its bonus check has gone out; atServer changes their account before the login.
+    static GameManager ToLobby(Harness h, Action<Account> atServer = null)
     {
-        h.Start();
-        Assert.True(h.RunUntil(() => PlayerPrefs.HasKey("tp_player_id")), "registered");
-        if (between != null) lock (h.Server.State) between(h.Server.State, PlayerPrefs.GetString("tp_player_id"));
-        h.Start();
+        h.ReturningGuestToLobby(atServer);
         Assert.True(WaitLobby(h), "lobby");
         return GameManager.Instance;
     }
@@ -183,7 +180,7 @@ public class LobbyServiceTests
     public void AnAdSeenAtTheBonusCheckOpensThePromoPanelAtTheNextLobbyAndItCloses()
     {
         using var h = new Harness();
-        var gm = ToLobby(h, (s, id) => { s.Ad = true; s.ById(id).NextBonusAt = DateTime.UtcNow.AddHours(1); });
+        var gm = ToLobby(h, me => { h.Server.State.Ad = true; me.NextBonusAt = DateTime.UtcNow.AddHours(1); });
         Assert.True(h.RunUntil(() => gm.showAdPanel, 3), "ad noted");
         Assert.False(h.RunUntil(() => Open(Lobby + "/VideoPromoPanel(Clone)"), 3));
 
