@@ -28,19 +28,13 @@ public class LobbyModeTests : IDisposable
     public void TheLobbyShowsThePlayerAndWhatTheBonusCheckSends()
     {
         using var h = new Harness();
-        h.Start();
-        Assert.True(h.RunUntil(() => PlayerPrefs.HasKey("tp_player_id")), "registered");
-        string id = PlayerPrefs.GetString("tp_player_id");
-        h.Server.UnlockAchievement(id, "14H");
-        lock (h.Server.State)
+        string id = h.ReturningGuestToLobby(me =>
         {
+            h.Server.UnlockAchievement(me.Id, "14H");
             h.Server.State.PendingTournament = StandInServer.Obj("_id", "tr1", "variation", "Joker", "time_remains", 90061, "score", 750);
             h.Server.State.PendingNews = StandInServer.Obj("_id", "n1", "action", "play_Classic", "enable_share", false,
                 "resource_url", StandInServer.AppUrl + "/img/news.png", "showInterstitial", true);
-        }
-
-        h.Start();
-        Assert.True(h.RunUntil(() => LobbyLoginTests.InLobby(h)), "lobby");
+        });
         var gm = GameManager.Instance;
         var account = AccountOf(h, id);
         Assert.Equal(gm.GetFormatedChips(account.Chips), h.Label(Lobby + "/CenterAnchor/ChipsLabel"));

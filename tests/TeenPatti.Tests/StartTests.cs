@@ -51,13 +51,8 @@ public class StartTests
     public void SecondStartLogsInTheReturningGuestToTheLobby()
     {
         using var h = new Harness();
-        h.Start();
-        Assert.True(h.RunUntil(() => PlayerPrefs.HasKey("tp_player_id")), "registered");
-        string id = PlayerPrefs.GetString("tp_player_id");
-
-        h.Start();   // the same preferences folder
+        string id = h.ReturningGuestToLobby();   // the second start uses the same preferences folder
         const string lobby = Harness.Panel + "/LobbyScreen(Clone)";
-        Assert.True(h.RunUntil(() => h.Label(lobby + "/CenterAnchor/ChipsLabel") != null), "lobby");
         var gm = GameManager.Instance;
         Assert.False(gm.IsNewUser);
         Assert.Equal(id, gm.player.tpId);
