@@ -1026,6 +1026,10 @@ public class GameManager : MonoBehaviour
 		}
 		catch (Exception)
 		{
+			if (Preloader.activeSelf)
+			{
+				Preloader.SetActive(value: false);
+			}
 		}
 	}
 

@@ -112,7 +112,7 @@ public class LobbyLoginTests : IDisposable
     }
 
     [Fact]
-    public void ARefusedLoginShowsTheLoginButtonsAndGuestLoginRegistersAnew()
+    public void ARefusedLoginShowsTheLoginButtonsWhereGuestAndFacebookLoginRegisterAnew()
     {
         using var h = new Harness();
         h.Start();
@@ -136,6 +136,17 @@ public class LobbyLoginTests : IDisposable
         Assert.Equal(gm.player.tpId, PlayerPrefs.GetString("guest_player_id"));
         Assert.Equal(2, h.Requests.Count(p => p.EndsWith("/account/reg")));
         Assert.Null(GameObject.Find("LoadingScreen"));
+
+        // Refused again, the Facebook button registers a new Facebook player; the preloader it shows is hidden.
+        lock (h.Server.State) h.Server.State.ById(gm.player.tpId).Token = "revoked";
+        Environment.SetEnvironmentVariable("FB_USER_ID", "70006");
+        h.Start();
+        Assert.True(h.RunUntil(() => h.Active(LoginOptions)), "login buttons again");
+        h.Click(LoginOptions + "/FLoginBtn", "LoginOptCtrl");
+        Assert.True(h.RunUntil(() => InLobby(h)), "lobby as Facebook");
+        Assert.Equal(2, GameManager.Instance.player.regType);
+        Assert.Equal(3, h.Requests.Count(p => p.EndsWith("/account/reg")));
+        Assert.True(h.RunUntil(() => !h.Active("Camera/Anchor/PreloaderPanel/Preloader")), "preloader hidden");
     }
 
     [Fact]
