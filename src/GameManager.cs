@@ -205,6 +205,8 @@ public class GameManager : MonoBehaviour
 
 	private NativeExpressAdView nativeExpressAdView;
 
+	private RewardBasedVideoAd rewardBasedVideo;
+
 	public DealerChatMsg DealerChatMessages = new DealerChatMsg();
 
 	private string currentLoginRequestType = "guest";
@@ -1912,6 +1914,34 @@ public class GameManager : MonoBehaviour
 		Unibiller.onPurchaseRefunded += HandleonUniPurchaseRefunded;
 		Unibiller.onTransactionsRestored += HandleonUniTransactionsRestored;
 		Unibiller.Initialise();
+		rewardBasedVideo = RewardBasedVideoAd.Instance;
+		rewardBasedVideo.OnAdRewarded += HandleonAdRewarded;
+		rewardBasedVideo.OnAdClosed += HandleonAdClosed;
+		RequestRewardBasedVideo();
+	}
+
+	private void RequestRewardBasedVideo()
+	{
+		AdRequest request = new AdRequest.Builder().Build();
+		rewardBasedVideo.LoadAd(request, "YOUR_ADMOB_REWARDED_VIDEO_AD_UNIT_ID");
+	}
+
+	public void ShowRewardBasedVideo()
+	{
+		if (rewardBasedVideo.IsLoaded())
+		{
+			rewardBasedVideo.Show();
+		}
+	}
+
+	private void HandleonAdRewarded(object sender, Reward args)
+	{
+		UpdateOnAdFinished();
+	}
+
+	private void HandleonAdClosed(object sender, EventArgs args)
+	{
+		RequestRewardBasedVideo();
 	}
 
 	private Dictionary<string, string> UrlParser(string url)

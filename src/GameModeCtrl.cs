@@ -99,6 +99,7 @@ public class GameModeCtrl : MonoBehaviour
 			case "VideoPlayBtn":	
 					GameManager.Instance.GoogleAnalytics.LogEvent("LobbyScreen", "LobbyActions", "ShowAdSelected", 0);
 					GameAnalyticsSDK.GameAnalytics.NewDesignEvent("LobbyScreen:LobbyActions:ShowAdSelected");
+					GameManager.Instance.ShowRewardBasedVideo();
 					break;
 		}
 	}

@@ -10,6 +10,7 @@ public class PromosOptCtrl : MonoBehaviour {
 		if(this.name == "YesBtn"){
 			GameManager.Instance.GoogleAnalytics.LogEvent("VideoPromoPanel", "VideoPromoActions", "YesButtonSelected", 0);
 			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("VideoPromoPanel:VideoPromoActions:YesButtonSelected");
+			GameManager.Instance.ShowRewardBasedVideo();
 			this.transform.parent.parent.GetComponent<LobbyScreenCtrl>().CloseOpenedPanel();
 		}
 		else if(this.name == "CloseBtnTexture"){

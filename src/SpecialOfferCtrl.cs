@@ -17,6 +17,7 @@ public class SpecialOfferCtrl : MonoBehaviour {
 			                                              "ShowAdSelected",
 			                                              0L);
 			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("OfferPanel:OfferPanelAction:ShowAdSelected");
+			GameManager.Instance.ShowRewardBasedVideo();
 		}
 	}
 }

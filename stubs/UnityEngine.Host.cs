@@ -31,6 +31,7 @@ namespace UnityEngine
             fixedAcc = 0; backPending = false; Input.backPressed = false; RenderTexture.active = null;
             PlayerPrefs.Reload();
             Unibiller.Reset();   // billing's static handlers belong to the scene that ended
+            GoogleMobileAds.Api.RewardBasedVideoAd.Reset();   // so do the ads'
         }
 
         // One frame: Start, FixedUpdate (60 Hz, as many as fit), Update, invokes and coroutines, LateUpdate, then Destroy.

@@ -167,6 +167,26 @@ public class LobbyModeTests : IDisposable
     }
 
     [Fact]
+    public void ABustedPlayerWatchesAVideoForTheServersReward()
+    {
+        using var h = new Harness();
+        string id = h.ReturningGuestToLobby(me => me.Chips = 150);
+        var gm = GameManager.Instance;
+        Assert.True(h.Active(Lobby + "/RightAnchor/VideoPlayBtn"));
+        int before = gm.player.chipsBal;
+
+        h.Click(Lobby + "/RightAnchor/VideoPlayBtn", "GameModeCtrl");
+        Assert.True(h.RunUntil(() => h.Active(Panel + "/ErrorMsgPopup")), "reward message");
+        Assert.True(h.Requested("/store/reward"));
+        int reward = AccountOf(h, id).Chips - before;
+        Assert.True(reward > 0);
+        Assert.Equal(gm.GetFormatedChips(before + reward), h.Label(Lobby + "/CenterAnchor/ChipsLabel"));
+        Assert.Equal(("SURPRISED! You got " + reward + " chips. Keep playing and earn more.").ToUpper(), h.Label(Panel + "/ErrorMsgPopup/ErrorMsgLabel"));
+        Assert.False(gm.player.IsBusted);
+        Assert.False(h.Active(Lobby + "/RightAnchor/VideoPlayBtn"));
+    }
+
+    [Fact]
     public void OnlyAFacebookPlayerCreatesAPrivateTableWithTheChosenVariationAndBoot()
     {
         Environment.SetEnvironmentVariable("FB_USER_ID", "70005");
