@@ -146,7 +146,7 @@ public class LobbyLoginTests : IDisposable
         Assert.True(h.RunUntil(() => InLobby(h)), "lobby as Facebook");
         Assert.Equal(2, GameManager.Instance.player.regType);
         Assert.Equal(3, h.Requests.Count(p => p.EndsWith("/account/reg")));
-        Assert.True(h.RunUntil(() => !h.Active("Camera/Anchor/PreloaderPanel/Preloader")), "preloader hidden");
+        Assert.True(h.RunUntil(() => !h.Active(LobbyPanelTests.Preloader)), "preloader hidden");
     }
 
     [Fact]

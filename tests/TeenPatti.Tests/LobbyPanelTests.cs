@@ -10,7 +10,7 @@ using Xunit;
 public class LobbyPanelTests
 {
     const string Lobby = Harness.Panel + "/LobbyScreen(Clone)";
-    const string Preloader = "Camera/Anchor/PreloaderPanel/Preloader";
+    internal const string Preloader = "Camera/Anchor/PreloaderPanel/Preloader";
 
     // First start registers a guest; atServer runs on the server's account before the second start logs it in to the lobby.
     // It returns once the lobby's bonus check is answered (a new guest's bonus is ready): a store opened before that
