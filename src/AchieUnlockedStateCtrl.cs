@@ -52,6 +52,7 @@ public class AchieUnlockedStateCtrl : MonoBehaviour
         Debug.Log("**** this.TpAchievementData.is_notified " + TpAchievementData.is_notified);
         if (!TpAchievementData.is_notified)
         {
+            GameManager.Instance.onMarkAchievementSuccess -= OnMarkAchievementSuccess;
             GameManager.Instance.onMarkAchievementSuccess += OnMarkAchievementSuccess;
             GameManager.Instance.MarkAchievementRead(TpAchievementData.card_value + TpAchievementData.card_type);
         }

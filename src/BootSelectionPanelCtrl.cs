@@ -15,12 +15,12 @@ public class BootSelectionPanelCtrl : MonoBehaviour
     }
     private void GetBootListSuccess(JSONNode list)
     {
+        GameManager.Instance.onGetBootListSuccess -= GetBootListSuccess;
         if (this == null)
         {
             return;
         }
         bootList = list;
-        GameManager.Instance.onGetBootListSuccess -= GetBootListSuccess;
         transform.Find("PreloaderTexture").gameObject.SetActive(false);
         transform.Find("BgTexture").gameObject.SetActive(true);
         transform.Find("Label").gameObject.SetActive(true);

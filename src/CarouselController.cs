@@ -89,7 +89,7 @@ public class CarouselController : MonoBehaviour  {
 		}
 		
 		Vector4 theRange = MyPanel.clipRange;
-		theRange.y = GridSize.y + 10;
+		theRange.w = GridSize.y + 10;
 		// The clip width spans VisibleObjects cells; for example, GridSize.x 200 and 5 objects
 		// give a width of 1000.
 		theRange.z = GridSize.x * VisibleObjects;
@@ -223,7 +223,7 @@ public class CarouselController : MonoBehaviour  {
 		if(MyPanel.clipRange.z != (GridSize.x * VisibleObjects))
 		{
 			Vector4 theRange = MyPanel.clipRange;
-			theRange.y = GridSize.y + 10;
+			theRange.w = GridSize.y + 10;
 			theRange.z = GridSize.x * VisibleObjects;
 			MyPanel.clipRange = theRange;
 		}

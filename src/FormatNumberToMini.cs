@@ -20,9 +20,9 @@ public static class FormatNumberToMini
 
 	internal static long MaxThreeSignificantDigits(long x)
 	{
-		int num = (int)Math.Log10(x);
+		long num = (int)Math.Log10(x);
 		num = Math.Max(0, num - 2);
-		num = (int)Math.Pow(10.0, num);
+		num = (long)Math.Pow(10.0, num);
 		long num2 = x / num;
 		return num2 * num;
 	}

@@ -18,8 +18,8 @@ public class GameBackMenuCtrl : MonoBehaviour {
 		Debug.Log ("GameBackMenuCtrl::OnClick "+name);
 		switch (name) {
 		case "ExitTableBtn":
-			GameManager.Instance.GoogleAnalytics.LogEvent("TableScreen","TableActions","TableSwitch",0);
-			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("TableScreen:TableActions:TableSwitch");
+			GameManager.Instance.GoogleAnalytics.LogEvent("TableScreen","TableActions","TableExit",0);
+			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("TableScreen:TableActions:TableExit");
 			transform.parent.parent.GetComponent<GameplayManager>().BackMenuAction("exit_table");
 			break;
 		case "SwitchTableBtn":

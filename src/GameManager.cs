@@ -15,7 +15,7 @@ public class GameManager : MonoBehaviour
 
 	public string SERVER_VERSION = "1.0.0";
 
-	public const string SERVER_ADDRESS = "http://api.teenpatti.example/";
+	public const string SERVER_ADDRESS = "https://api.teenpatti.example/";
 
 	public List<ChatMessage> ChatList = new List<ChatMessage>();
 
@@ -293,7 +293,7 @@ public class GameManager : MonoBehaviour
 		JSONObject body = new JSONObject();
 		body.AddField("token", player.tpToken);
 		body.AddField("table_id", table.id);
-		string url = "http://api.teenpatti.example/games/invite";
+		string url = "https://api.teenpatti.example/games/invite";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += InGameInviteUrlSuccess;
 		request.onFail += InGameInviteUrlFail;
@@ -327,7 +327,7 @@ public class GameManager : MonoBehaviour
 		JSONObject body = new JSONObject();
 		body.AddField("token", player.tpToken);
 		body.AddField("gsid", gsid);
-		string url = "http://api.teenpatti.example/store/reward";
+		string url = "https://api.teenpatti.example/store/reward";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += UpdateOnAdFinishedSuccess;
 		request.onFail += UpdateOnAdFinishedFail;
@@ -381,7 +381,7 @@ public class GameManager : MonoBehaviour
 		body.AddField("sku", productId);
 		body.AddField("receipt", receipt);
 		body.AddField("store", STORE.GOOGLE.ToString());
-		string url = "http://api.teenpatti.example/store/buy";
+		string url = "https://api.teenpatti.example/store/buy";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += AckGetPurchaseSuccess;
 		request.onFail += AckGetPurchaseFail;
@@ -477,7 +477,7 @@ public class GameManager : MonoBehaviour
 		JSONObject body = new JSONObject();
 		body.AddField("token", player.tpToken);
 		body.AddField("avatar", id);
-		string url = "http://api.teenpatti.example/account/avatar";
+		string url = "https://api.teenpatti.example/account/avatar";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += ChangeAvatarSuccess;
 		request.onFail += ChangeAvatarFail;
@@ -543,7 +543,7 @@ public class GameManager : MonoBehaviour
 
 	private void GetBustedOffer()
 	{
-		string url = "http://api.teenpatti.example/store/busted?token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/store/busted?token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetBustedOfferSuccess;
 		request.onFail += GetBustedOfferFail;
@@ -699,7 +699,7 @@ public class GameManager : MonoBehaviour
 			body.AddField("variation", variation);
 			body.AddField("fast", fast);
 			body.AddField("boot", boot);
-			string url = "http://api.teenpatti.example/games/private?token=" + player.tpToken;
+			string url = "https://api.teenpatti.example/games/private?token=" + player.tpToken;
 			WebApiHandler request = new WebApiHandler(url, body.Print());
 			request.onSuccess += RoomJoinReqSuccess;
 			request.onFail += RoomJoinReqFail;
@@ -721,7 +721,7 @@ public class GameManager : MonoBehaviour
 		{
 			GameObject.Find("LoadingScreen").transform.Find("GameCont/PreloaderTexture").gameObject.SetActive(value: false);
 		}
-		string url = "http://api.teenpatti.example/games/new/" + mode + "?token=" + player.tpToken + "&boot=" + boot;
+		string url = "https://api.teenpatti.example/games/new/" + mode + "?token=" + player.tpToken + "&boot=" + boot;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += RoomJoinReqSuccess;
 		request.onFail += RoomJoinReqFail;
@@ -827,7 +827,7 @@ public class GameManager : MonoBehaviour
 
 	private void GetDealerList()
 	{
-		string url = "http://api.teenpatti.example/dealers/list?token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/dealers/list?token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetDealerListSuccess;
 		request.onFail += GetDealerListFail;
@@ -876,7 +876,7 @@ public class GameManager : MonoBehaviour
 
 	private void GetGiftList()
 	{
-		string url = "http://api.teenpatti.example/gifts/list?token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/gifts/list?token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetGiftListSuccess;
 		request.onFail += GetGiftListFail;
@@ -957,7 +957,7 @@ public class GameManager : MonoBehaviour
 		body.AddField("type", "fb");
 		body.AddField("request_id", request_ids);
 		body.AddField("token", player.tpToken);
-		string url = "http://api.teenpatti.example/account/invite/accept";
+		string url = "https://api.teenpatti.example/account/invite/accept";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += getAcceptFacebookAppLinkRequestSuccess;
 		request.onFail += getAcceptFacebookAppLinkRequestFail;
@@ -1044,7 +1044,7 @@ public class GameManager : MonoBehaviour
 		body.AddField("type", "sltp");
 		body.AddField("invite_key", inviteKey);
 		body.AddField("token", player.tpToken);
-		string url = "http://api.teenpatti.example/account/invite/accept";
+		string url = "https://api.teenpatti.example/account/invite/accept";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += getAcceptSltpDeepLinkAppRequestSuccess;
 		request.onFail += getAcceptSltpDeepLinkAppRequestFail;
@@ -1083,7 +1083,7 @@ public class GameManager : MonoBehaviour
 			JSONObject body = new JSONObject();
 			body.AddField("invite_id", tableInviteId);
 			body.AddField("token", player.tpToken);
-			string url = "http://api.teenpatti.example/games/join";
+			string url = "https://api.teenpatti.example/games/join";
 			WebApiHandler request = new WebApiHandler(url, body.Print());
 			request.onSuccess += getCustomJoinTableSuccess;
 			request.onFail += getCustomJoinTableFail;
@@ -1109,7 +1109,7 @@ public class GameManager : MonoBehaviour
 	public void GetLeaderBoardData(string type, string duration)
 	{
 		Debug.Log("**** GetLeaderBoardData");
-		string url = "http://api.teenpatti.example/leaderboard/data?type=" + type + "&token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/leaderboard/data?type=" + type + "&token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetLbDataSuccess;
 		request.onFail += GetLbDataFail;
@@ -1143,7 +1143,7 @@ public class GameManager : MonoBehaviour
 		JSONObject body = new JSONObject();
 		body.AddField("token", player.tpToken);
 		body.AddField("to", response.Replace('"', '\''));
-		string url = "http://api.teenpatti.example/account/fb_invites";
+		string url = "https://api.teenpatti.example/account/fb_invites";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += OnFbInviteSuccess;
 		request.onFail += OnFbInviteFail;
@@ -1174,7 +1174,7 @@ public class GameManager : MonoBehaviour
 		body.AddField("friends", friends ? "1" : "0");
 		body.AddField("invites", invite ? "1" : "0");
 		body.AddField("language", lang);
-		string url = "http://api.teenpatti.example/account/prefs";
+		string url = "https://api.teenpatti.example/account/prefs";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += UpdateSettingsSuccess;
 		request.onFail += UpdateSettingsFail;
@@ -1202,7 +1202,7 @@ public class GameManager : MonoBehaviour
 		JSONObject body = new JSONObject();
 		body.AddField("token", player.tpToken);
 		body.AddField("state", state);
-		string url = "http://api.teenpatti.example/account/tutorial";
+		string url = "https://api.teenpatti.example/account/tutorial";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += MarkTutorialSuccess;
 		request.onFail += MarkTutorialFail;
@@ -1219,7 +1219,7 @@ public class GameManager : MonoBehaviour
 
 	public void GetBootList()
 	{
-		string url = "http://api.teenpatti.example/games/boots?token=" + player.tpToken + "&variation=" + Instance.BOOT_MODE;
+		string url = "https://api.teenpatti.example/games/boots?token=" + player.tpToken + "&variation=" + Instance.BOOT_MODE;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetBootListSuccess;
 		request.onFail += GetBootListFail;
@@ -1247,7 +1247,7 @@ public class GameManager : MonoBehaviour
 
 	public void GetStoreItems()
 	{
-		string url = "http://api.teenpatti.example/store/list?token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/store/list?token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetStoreItemsSuccess;
 		request.onFail += GetStoreItemsFail;
@@ -1293,7 +1293,7 @@ public class GameManager : MonoBehaviour
 
 	public void GetPlayerProfile(string player_id)
 	{
-		string url = "http://api.teenpatti.example/account/profile/" + player_id + "?token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/account/profile/" + player_id + "?token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetPlayerProfileSuccess;
 		request.onFail += GetPlayerProfileFail;
@@ -1358,7 +1358,7 @@ public class GameManager : MonoBehaviour
 		JSONObject body = new JSONObject();
 		body.AddField("token", player.tpToken);
 		body.AddField("card_value", card_val);
-		string url = "http://api.teenpatti.example/achievements/mark";
+		string url = "https://api.teenpatti.example/achievements/mark";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += MarkAchievReadSuccess;
 		request.onFail += MarkAchievReadFail;
@@ -1380,7 +1380,7 @@ public class GameManager : MonoBehaviour
 	public void GetAchievementList()
 	{
 		Debug.Log("**** GetAchievementList");
-		string url = "http://api.teenpatti.example/achievements/list?token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/achievements/list?token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetAchievListSuccess;
 		request.onFail += GetAchievListFail;
@@ -1432,7 +1432,7 @@ public class GameManager : MonoBehaviour
 
 	public void ClaimDailyLoginBonus()
 	{
-		string url = "http://api.teenpatti.example/bonus/claim?token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/bonus/claim?token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += ClaimDailyLoginBonusSuccess;
 		request.onFail += ClaimDailyLoginBonusFail;
@@ -1482,7 +1482,7 @@ public class GameManager : MonoBehaviour
 
 	public void CheckDailyLoginBonus()
 	{
-		string url = "http://api.teenpatti.example/bonus/check?token=" + player.tpToken;
+		string url = "https://api.teenpatti.example/bonus/check?token=" + player.tpToken;
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += CheckDailyLoginBonusSuccess;
 		request.onFail += CheckDailyLoginBonusFail;
@@ -1599,7 +1599,7 @@ public class GameManager : MonoBehaviour
 		body.AddField("device_token", deviceToken);
 		body.AddField("client_version", CLIENT_VERSION);
 		body.AddField("device_player_id", PushNotiUserId);
-		string url = "http://api.teenpatti.example/account/auth";
+		string url = "https://api.teenpatti.example/account/auth";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += LoginSuccess;
 		request.onFail += LoginFail;
@@ -1685,6 +1685,12 @@ public class GameManager : MonoBehaviour
 	private void LoginFail(string resultData)
 	{
 		Debug.Log("LoginFail:: " + resultData);
+		if (Preloader.activeSelf)
+		{
+			Preloader.SetActive(value: false);
+		}
+		GameObject.Find("LoadingScreen").GetComponent<LoadingScreenController>().ShowLoginOption();
+		ShowErrorMsg("Oops! Seems the gates are closed at the moment. Please try again later.");
 	}
 
 	public void Registration(string type)
@@ -1713,7 +1719,7 @@ public class GameManager : MonoBehaviour
 			body.AddField("birthday", fLoginDetails.birthday);
 			body.AddField("gender", fLoginDetails.gender);
 		}
-		string url = "http://api.teenpatti.example/account/reg";
+		string url = "https://api.teenpatti.example/account/reg";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += RegistrationSuccess;
 		request.onFail += RegistrationFail;
@@ -1803,7 +1809,7 @@ public class GameManager : MonoBehaviour
 
 	public void GetVersion()
 	{
-		string url = "http://api.teenpatti.example/version/android";
+		string url = "https://api.teenpatti.example/version/android";
 		WebApiHandler request = new WebApiHandler(url, null);
 		request.onSuccess += GetVersionSuccess;
 		request.onFail += GetVersionFail;
@@ -1826,7 +1832,7 @@ public class GameManager : MonoBehaviour
 				config.force_update = bool.Parse((string)json["config"]["force_update"]);
 				config.owr_val_min = int.Parse((string)json["config"]["owr_val_min"]);
 				config.owr_val_max = int.Parse((string)json["config"]["owr_val_max"]);
-				config.owr_cmax = float.Parse((string)json["config"]["owr_cmax"]);
+				config.owr_cmax = float.Parse((string)json["config"]["owr_cmax"], System.Globalization.CultureInfo.InvariantCulture);
 				config.app_url = (string)json["config"]["app_url"];
 				config.app_tag = (string)json["config"]["app_tag"];
 				config.app_name = (string)json["config"]["app_name"];
@@ -1954,7 +1960,7 @@ public class GameManager : MonoBehaviour
 			foreach (string pair in pairs)
 			{
 				string[] keyValue = pair.Split('=');
-				result.Add(keyValue[0], WWW.UnEscapeURL(keyValue[1]));
+				result[keyValue[0]] = WWW.UnEscapeURL(keyValue.Length > 1 ? keyValue[1] : string.Empty);
 			}
 			return result;
 		}
@@ -2041,6 +2047,7 @@ public class GameManager : MonoBehaviour
 		{
 			ShowErrorMsg("Oops! something went wrong while taking you to the game. Please try again.");
 			CanPlayerJoin = true;
+			ConnectAttempt = 0;
 		}
 	}
 
@@ -2252,7 +2259,7 @@ public class GameManager : MonoBehaviour
 			body.AddField("birthday", fLoginDetails.birthday);
 			body.AddField("gender", fLoginDetails.gender);
 		}
-		string url = "http://api.teenpatti.example/account/upg2fb";
+		string url = "https://api.teenpatti.example/account/upg2fb";
 		WebApiHandler request = new WebApiHandler(url, body.Print());
 		request.onSuccess += UpgradeToFBSuccess;
 		request.onFail += UpgradeToFBFail;
@@ -2354,7 +2361,7 @@ public class GameManager : MonoBehaviour
 				Preloader.gameObject.SetActive(value: true);
 			}
 			FB.LogOut();
-			string url = "http://api.teenpatti.example/account/auth/logout?token=" + player.tpToken;
+			string url = "https://api.teenpatti.example/account/auth/logout?token=" + player.tpToken;
 			WebApiHandler request = new WebApiHandler(url, null);
 			request.onSuccess += FbOnLogoutSuccess;
 			request.onFail += FbOnLogoutFail;
@@ -2962,6 +2969,7 @@ public class GameManager : MonoBehaviour
 
 	private void OnVersionSuccess()
 	{
+		ConnectAttempt = 0;
 		JoinTableReq();
 	}
 
@@ -2983,7 +2991,7 @@ public class GameManager : MonoBehaviour
 			table.turnData.turn_time = uint.Parse((string)json["time"]);
 			table.currentPot = int.Parse((string)json["pot"]);
 			table.currentBetVal = int.Parse((string)json["min"]);
-			if (json["previous_turn"]["last_bet"] != null || json["previous_turn"]["last_bet"].Value.Length > 0)
+			if (json["previous_turn"]["last_bet"] != null && json["previous_turn"]["last_bet"].Value.Length > 0)
 			{
 				table.turnData.previous_turn = default(TpPreviousTurnData);
 				table.turnData.previous_turn.last_bet = int.Parse((string)json["previous_turn"]["last_bet"]);
@@ -3007,7 +3015,7 @@ public class GameManager : MonoBehaviour
 			{
 				table.turnData.last_turn_id = null;
 			}
-			if (json["previous_turn"]["last_bet"] != null || json["previous_turn"]["last_bet"].Value.Length > 0)
+			if (json["previous_turn"]["last_bet"] != null && json["previous_turn"]["last_bet"].Value.Length > 0)
 			{
 				string visibleSeatName = GameplayScreen.transform.Find("Table").GetComponent<GameTableCtrl>().GetVisibleSeatName(table.turnData.previous_turn.player_id);
 				if (json["previous_turn"]["player_state"].Value.Equals("Active") && !table.turnData.last_turn_timedout)
@@ -3351,7 +3359,7 @@ public class GameManager : MonoBehaviour
 
 	private IEnumerator CheckConnection()
 	{
-		WWW www = new WWW("http://api.teenpatti.example/version/s");
+		WWW www = new WWW("https://api.teenpatti.example/version/s");
 		yield return www;
 		if (www.error != null)
 		{
@@ -3413,7 +3421,7 @@ public class GameManager : MonoBehaviour
 				{
 					string price = StoreItems[itemIndex].price;
 					float priceValue = 0f;
-					priceValue = float.Parse(price);
+					priceValue = float.Parse(price, System.Globalization.CultureInfo.InvariantCulture);
 					GameAnalytics.NewBusinessEventGooglePlay("USD", Mathf.RoundToInt(priceValue * 100f), "Chips", (string)purchaseData["productId"], "Google-Play", purchaseData.ToString(), (string)receiptJson["signature"]);
 					Instance.GoogleAnalytics.LogTransaction(new TransactionHitBuilder().SetTransactionID((string)purchaseData["orderId"]).SetAffiliation("Store").SetRevenue(Convert.ToDouble(priceValue))
 						.SetTax(0.0)

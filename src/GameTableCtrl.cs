@@ -130,9 +130,9 @@ public class GameTableCtrl : MonoBehaviour
 				name2 = seatList [i].GetComponent<PlayerCtrl> ().PlayerData.name;
 				seatList [i].GetComponent<PlayerCtrl> ().OnSideShowRequest (false);
 			}
-            
-			transform.parent.GetComponent<GameplayManager> ().PlaySound ("side_show");
 		}
+            
+		transform.parent.GetComponent<GameplayManager> ().PlaySound ("side_show");
         
 		string msg = GameManager.Instance.DealerChatMessages.SideshowRequest;
 		msg = msg.Replace ("%NAME1", name1);

@@ -155,11 +155,11 @@ public class GameplayActionCtrl : MonoBehaviour {
 			}
 			break;
 		case "SideShowBtn":
-			transform.parent.parent.Find ("Table").GetComponent<AudioSource> ().Pause ();
-			transform.parent.parent.Find ("Table").GetComponent<AudioSource> ().enabled = false;
 			if (!GameManager.Instance.table.turnData.can_side_show) {
 				return;
 			}
+			transform.parent.parent.Find ("Table").GetComponent<AudioSource> ().Pause ();
+			transform.parent.parent.Find ("Table").GetComponent<AudioSource> ().enabled = false;
 			if (!transform.parent.parent.GetComponent<GameplayManager> ().PlayerActedFirstTime) {
 				PlayerPrefs.SetInt ("tp_acted_first_time",1);
 				transform.parent.parent.GetComponent<GameplayManager> ().PlayerActedFirstTime = true;

@@ -570,7 +570,11 @@ public class GameplayManager : MonoBehaviour {
 
 	private void OnGiftAnimCompletion(UITweener tweenerObj)
 	{
-		this.transform.Find("Table/"+tweenerObj.name.Substring(9)).GetComponent<PlayerCtrl>().OnGetGift(tweenerObj.GetComponent<UISprite>().spriteName);
+		Transform receiver = this.transform.Find("Table/"+tweenerObj.name.Substring(9));
+		if(receiver != null && receiver.GetComponent<PlayerCtrl>() != null)
+		{
+			receiver.GetComponent<PlayerCtrl>().OnGetGift(tweenerObj.GetComponent<UISprite>().spriteName);
+		}
 		Destroy(tweenerObj.gameObject);
 	}
 
@@ -642,7 +646,7 @@ public class GameplayManager : MonoBehaviour {
 		GiftSprite.transform.localPosition = sendFromPos;
 		GiftSprite.depth = 8;
 		GiftSprite.transform.localScale = new Vector3(100,100,0);
-		if(sendToSeat.Equals("Player3"))
+		if("Player3".Equals(sendToSeat))
 		{
 			GiftSprite.transform.localScale = new Vector3(120,120,0);
 		}
@@ -980,8 +984,8 @@ public class GameplayManager : MonoBehaviour {
 
 
 			this.UserTipCounter++;
-			GameManager.Instance.GoogleAnalytics.LogEvent("TableScreen", "ToolTip", "ToolTipShown"+(this.UserTipCounter+1), 0);
-			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("TableScreen:ToolTip:ToolTipShown"+(this.UserTipCounter+1));
+			GameManager.Instance.GoogleAnalytics.LogEvent("TableScreen", "ToolTip", "ToolTipShown"+this.UserTipCounter, 0);
+			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("TableScreen:ToolTip:ToolTipShown"+this.UserTipCounter);
 
 		}
 	}

@@ -54,12 +54,14 @@ public class InGameNewsCtrl : MonoBehaviour
 		www.threadPriority = ThreadPriority.High;
 		yield return www;
 		
-		if(www.texture!=null){
-			transform.Find("NewsTexture").GetComponent<UITexture>().mainTexture = www.texture as Texture;
+		if(string.IsNullOrEmpty(www.error)){
+			Texture2D newsTexture = www.texture;
+			transform.Find("NewsTexture").GetComponent<UITexture>().mainTexture = newsTexture as Texture;
 			// Caching the texture on the current news lets later opens skip the download; the
-			// spinner is hidden only when a texture came back.
-			GameManager.Instance.TpCurrentNews.news_texture = www.texture;
+			// spinner is hidden only when the picture came back.
+			GameManager.Instance.TpCurrentNews.news_texture = newsTexture;
 			transform.Find("PreloaderTexture").gameObject.SetActive(false);
 		}
+		www.Dispose();
 	}
 }

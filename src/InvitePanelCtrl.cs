@@ -15,8 +15,16 @@ public class InvitePanelCtrl : MonoBehaviour {
 
     void OnCloseAnimCompletion()
     {
-        GameManager.Instance.GoogleAnalytics.LogScreen(new AppViewHitBuilder().SetScreenName("LobbyScreen"));
-        GameAnalytics.NewDesignEvent("Screen:LobbyScreen");
+        if(transform.parent.name == "LobbyScreen(Clone)")
+        {
+            GameManager.Instance.GoogleAnalytics.LogScreen(new AppViewHitBuilder().SetScreenName("LobbyScreen"));
+            GameAnalytics.NewDesignEvent("Screen:LobbyScreen");
+        }
+        else
+        {
+            GameManager.Instance.GoogleAnalytics.LogScreen(new AppViewHitBuilder().SetScreenName("TableScreen"));
+            GameAnalytics.NewDesignEvent("Screen:TableScreen");
+        }
         Destroy(gameObject);
     }
 }

@@ -47,7 +47,7 @@ public class LeaderboardCtrl : MonoBehaviour
                 player.player_avatar_id = (string)resultObj["leaderboard"][index]["player_avatar_id"];
                 player.global_rank = int.Parse((string)resultObj["leaderboard"][index]["global_rank"]);
                 player.player_reg_type = (string)resultObj["leaderboard"][index]["player_reg_type"];
-                player.chips_won = double.Parse((string)resultObj["leaderboard"][index]["chips_won"]);
+                player.chips_won = double.Parse((string)resultObj["leaderboard"][index]["chips_won"], System.Globalization.CultureInfo.InvariantCulture);
                 player.player_fb_id = (string)resultObj["leaderboard"][index]["player_fb_id"];
                 GlobalLbData.Add(player);
             }
@@ -81,7 +81,7 @@ public class LeaderboardCtrl : MonoBehaviour
                 player.player_avatar_id = (string)resultObj["leaderboard"][index]["player_avatar_id"];
                 player.global_rank = int.Parse((string)resultObj["leaderboard"][index]["global_rank"]);
                 player.player_reg_type = (string)resultObj["leaderboard"][index]["player_reg_type"];
-                player.chips_won = double.Parse((string)resultObj["leaderboard"][index]["chips_won"]);
+                player.chips_won = double.Parse((string)resultObj["leaderboard"][index]["chips_won"], System.Globalization.CultureInfo.InvariantCulture);
                 player.player_fb_id = (string)resultObj["leaderboard"][index]["player_fb_id"];
                 FriendLbData.Add(player);
             }

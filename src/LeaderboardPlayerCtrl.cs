@@ -72,14 +72,16 @@ public class LeaderboardPlayerCtrl : MonoBehaviour
         WWW www = new WWW(url);
         www.threadPriority = ThreadPriority.High;
         yield return www;
-        if (www.texture != null)
+        if (string.IsNullOrEmpty(www.error))
         {
+            Texture2D picture = www.texture;
             if (LbPlayerData != null)
-                LbPlayerData.fb_img = www.texture;
+                LbPlayerData.fb_img = picture;
             if (GameManager.Instance.player.fbId != null && fb_id.Equals(GameManager.Instance.player.fbId))
-                GameManager.Instance.player.fb_texture = www.texture;
-            transform.Find("PlayerTexture").GetComponent<UITexture>().mainTexture = www.texture;
+                GameManager.Instance.player.fb_texture = picture;
+            transform.Find("PlayerTexture").GetComponent<UITexture>().mainTexture = picture;
         }
+        www.Dispose();
     }
 
     IEnumerator GetOpponentS3PictureById(string id)
@@ -88,11 +90,12 @@ public class LeaderboardPlayerCtrl : MonoBehaviour
         WWW www = new WWW(url);
         www.threadPriority = ThreadPriority.High;
         yield return www;
-        if (www.texture != null)
+        if (string.IsNullOrEmpty(www.error))
         {
             LbPlayerData.fb_img = www.texture;
-            transform.Find("PlayerTexture").GetComponent<UITexture>().mainTexture = www.texture;
+            transform.Find("PlayerTexture").GetComponent<UITexture>().mainTexture = LbPlayerData.fb_img;
         }
+        www.Dispose();
     }
 
     public void PlayerNotInTop()

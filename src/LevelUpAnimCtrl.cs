@@ -73,7 +73,7 @@ public class LevelUpAnimCtrl : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (this.CurrentChipCounter >= 5 || !this.IsAnimStart)
+        if (this.CurrentChipCounter > 5 || !this.IsAnimStart)
             return;
 
         this.Counter++;

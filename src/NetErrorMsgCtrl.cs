@@ -15,7 +15,7 @@ public class NetErrorMsgCtrl : MonoBehaviour {
 			if(transform.parent.parent.Find("LobbyScreen(Clone)")) {
 				transform.parent.parent.Find("LobbyScreen(Clone)").GetComponent<LobbyScreenCtrl>().CheckConnectionWithHost();
 			}
-			if(transform.parent.parent.Find("GameplayScreen(Clone)")) {
+			else if(transform.parent.parent.Find("GameplayScreen(Clone)")) {
 				GameManager.Instance.CanPlayerJoin = true;
 				GameManager.Instance.UpdateScreen("lobbyScreen");
 				Destroy(transform.parent.parent.Find("GameplayScreen(Clone)").gameObject);

@@ -26,6 +26,8 @@ public class OnChatInput : MonoBehaviour {
 		if (PlayerPrefs.GetString (GameManager.Instance.player.tpId + "last_updated_msg").Length < 1) {
 			PlayerPrefs.SetString (GameManager.Instance.player.tpId+"recent_msg1",msg);
 			PlayerPrefs.SetString (GameManager.Instance.player.tpId+"last_updated_msg","recent_msg1");
+			transform.parent.GetComponent<ChatPanelCtrl> ().AddItemsInQuickChatScroller ();
+			return;
 		}
 		if (PlayerPrefs.GetString (GameManager.Instance.player.tpId + "recent_msg1").Equals(msg) || PlayerPrefs.GetString (GameManager.Instance.player.tpId + "recent_msg2").Equals(msg) || PlayerPrefs.GetString (GameManager.Instance.player.tpId + "recent_msg3").Equals(msg)) {
 			return;

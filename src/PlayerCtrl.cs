@@ -295,10 +295,11 @@ public class PlayerCtrl : MonoBehaviour
 				WWW www = new WWW (url);
 				www.threadPriority = ThreadPriority.Normal;
 				yield return www;
-				if (www.texture != null && PlayerData != null) {
+				if (string.IsNullOrEmpty (www.error) && PlayerData != null && fb_id.Equals (PlayerData.fbId)) {
 						PlayerData.fb_texture = www.texture;
 						UpdateProfilePic ();
 				}
+				www.Dispose ();
 		}
 
 		IEnumerator GetOpponentS3PictureById (string id)
@@ -307,10 +308,11 @@ public class PlayerCtrl : MonoBehaviour
 				WWW www = new WWW (url);
 				www.threadPriority = ThreadPriority.Normal;
 				yield return www;
-				if (www.texture != null && PlayerData != null) {
+				if (string.IsNullOrEmpty (www.error) && PlayerData != null && id.Equals (PlayerData.avatarId)) {
 						PlayerData.fb_texture = www.texture;
 						UpdateProfilePic ();
 				}
+				www.Dispose ();
 		}
 
 		public void UpdateSeatOnTurnOver ()

@@ -97,10 +97,11 @@ public class PlayerInfoCtrl : MonoBehaviour {
 		WWW www = new WWW(url);
 		www.threadPriority = ThreadPriority.Normal;
         yield return www;
-        if(www.texture != null) {
+        if(string.IsNullOrEmpty(www.error)) {
         	GameManager.Instance.player.fb_texture = www.texture;
         	(transform.Find("ProfilePicture").GetComponent<ParticleSystem>()).GetComponent<Renderer>().sharedMaterial.mainTexture = GameManager.Instance.player.fb_texture;
         }
+        www.Dispose();
 	}
 
 	IEnumerator GetOpponentS3PictureById(string id) {
@@ -108,9 +109,10 @@ public class PlayerInfoCtrl : MonoBehaviour {
         WWW www = new WWW(url);
         www.threadPriority = ThreadPriority.Normal;
         yield return www;
-        if(www.texture != null) {
+        if(string.IsNullOrEmpty(www.error)) {
         	GameManager.Instance.player.fb_texture = www.texture;
         	(transform.Find("ProfilePicture").GetComponent<ParticleSystem>()).GetComponent<Renderer>().sharedMaterial.mainTexture = GameManager.Instance.player.fb_texture;
         }
+        www.Dispose();
 	}
 }

@@ -94,12 +94,14 @@ public class PlayerProfileCtrl : MonoBehaviour {
 		WWW www = new WWW(url);
 		www.threadPriority = ThreadPriority.Normal;
         yield return www;
-        if(www.texture != null) {
-        	transform.Find("ProfileInfo/ProfileTexture").GetComponent<UITexture>().mainTexture = www.texture;
+        if(string.IsNullOrEmpty(www.error)) {
+        	Texture2D picture = www.texture;
+        	transform.Find("ProfileInfo/ProfileTexture").GetComponent<UITexture>().mainTexture = picture;
         	if(GameManager.Instance.player.tpId.Equals(PlayerId)) {
-        		GameManager.Instance.player.fb_texture = www.texture;
+        		GameManager.Instance.player.fb_texture = picture;
         	}
         }
+        www.Dispose();
 	}
 
 	IEnumerator GetOpponentS3PictureById (string id) {
@@ -107,12 +109,14 @@ public class PlayerProfileCtrl : MonoBehaviour {
         WWW www = new WWW(url);
         www.threadPriority = ThreadPriority.Normal;
         yield return www;
-        if(www.texture != null) {
-        	transform.Find("ProfileInfo/ProfileTexture").GetComponent<UITexture>().mainTexture = www.texture;
+        if(string.IsNullOrEmpty(www.error)) {
+        	Texture2D picture = www.texture;
+        	transform.Find("ProfileInfo/ProfileTexture").GetComponent<UITexture>().mainTexture = picture;
         	if(GameManager.Instance.player.tpId.Equals(PlayerId)) {
-        		GameManager.Instance.player.fb_texture = www.texture;
+        		GameManager.Instance.player.fb_texture = picture;
         	}
         }
+        www.Dispose();
 	}
 
 	void OnGetPlayerProfile () {

@@ -22,11 +22,11 @@ public class PrivateTableCtrl : MonoBehaviour {
 		if (currstep == 0) {
 			transform.Find ("CreateTableCont/SetAmountCont/BootAmountVal").GetComponent<UILabel> ().text = GameManager.Instance.config.private_table_data.min_boot.ToString();
 		} else
-			transform.Find ("CreateTableCont/SetAmountCont/BootAmountVal").GetComponent<UILabel> ().text = (Mathf.Ceil(currst/50f)*50f).ToString();
+			transform.Find ("CreateTableCont/SetAmountCont/BootAmountVal").GetComponent<UILabel> ().text = (Mathf.Ceil(currst/50f)*50f).ToString("0");
 
 		BootAmount = uint.Parse(transform.Find ("CreateTableCont/SetAmountCont/BootAmountVal").GetComponent<UILabel> ().text);
-		transform.Find ("CreateTableCont/SetAmountCont/MaxBetVal").gameObject.GetComponent<UILabel> ().text = (BootAmount * 128).ToString ();
-		transform.Find ("CreateTableCont/SetAmountCont/PotlimitVal").gameObject.GetComponent<UILabel> ().text = (BootAmount * 1024).ToString ();
+		transform.Find ("CreateTableCont/SetAmountCont/MaxBetVal").gameObject.GetComponent<UILabel> ().text = (BootAmount * GameManager.Instance.config.max_bet).ToString ();
+		transform.Find ("CreateTableCont/SetAmountCont/PotlimitVal").gameObject.GetComponent<UILabel> ().text = (BootAmount * GameManager.Instance.config.max_pot).ToString ();
 
 	}
 

@@ -48,8 +48,10 @@ public class SettingPanelCtrl : MonoBehaviour {
 			skipOneUpdate = false;
 		}
 
-		GameManager.Instance.GoogleAnalytics.LogScreen(new AppViewHitBuilder().SetScreenName("LobbyScreen"));
-		GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Screen:LobbyScreen");
+		if(GameManager.Instance != null){
+			GameManager.Instance.GoogleAnalytics.LogScreen(new AppViewHitBuilder().SetScreenName("LobbyScreen"));
+			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Screen:LobbyScreen");
+		}
 	}
 
 	void OnCloseAnimCompletion()

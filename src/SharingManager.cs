@@ -71,7 +71,7 @@ public class SharingManager : MonoBehaviour
     private void _fbInviteToGameCallback(IAppRequestResult result)
     {
         JSONNode jsonNode = JSON.Parse(result.RawResult);
-        if (jsonNode["cancelled"] != null)
+        if (!string.IsNullOrEmpty(result.Error) || jsonNode["cancelled"] != null)
         {
             Debug.Log("-- action cancelled");
 
@@ -144,17 +144,17 @@ public class SharingManager : MonoBehaviour
         if (platform.Equals(SharingPlatforms.Facebook))
         {
             executeMethod = "_fbInviteToTable";
-            _getInviteLink(SharingPlatforms.Facebook.ToString(), "table", GameManager.Instance.table.id);
+            _getInviteLink(SharingPlatforms.Facebook.ToString(), "table", tableId);
         }
         else if (platform.Equals(SharingPlatforms.WhatsApp))
         {
             executeMethod = "_whatsAppInviteToTable";
-            _getInviteLink(SharingPlatforms.WhatsApp.ToString(), "table", GameManager.Instance.table.id);
+            _getInviteLink(SharingPlatforms.WhatsApp.ToString(), "table", tableId);
         }
         else if (platform.Equals(SharingPlatforms.Twitter))
         {
             executeMethod = "_twitterInviteToTable";
-            _getInviteLink(SharingPlatforms.Twitter.ToString(), "table", GameManager.Instance.table.id);
+            _getInviteLink(SharingPlatforms.Twitter.ToString(), "table", tableId);
         }
     }
 
@@ -180,7 +180,7 @@ public class SharingManager : MonoBehaviour
     void _fbInviteToTableCallback(IAppRequestResult result)
     {
         JSONNode jsonNode = JSON.Parse(result.RawResult);
-        if (jsonNode["cancelled"] != null)
+        if (!string.IsNullOrEmpty(result.Error) || jsonNode["cancelled"] != null)
         {
             Debug.Log("-- action cancelled");
 
@@ -382,6 +382,12 @@ public class SharingManager : MonoBehaviour
     {
         webApi.onSuccess -= _getInviteLinkSuccess;
         webApi.onFail -= _getInviteLinkFail;
+        executeMethod = string.Empty;
+
+        if (this.onSharingFail != null)
+        {
+            this.onSharingFail("INVITE_LINK_FAIL");
+        }
     }
 
     private void _postOnWhatsApp(string message)

@@ -44,9 +44,10 @@ public class SingleAvatarCtrl : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
 
-        if (www.texture != null)
+        if (string.IsNullOrEmpty(www.error))
         {
             transform.Find("AvatarTexture").GetComponent<UITexture>().mainTexture = www.texture;
         }
+        www.Dispose();
     }
 }

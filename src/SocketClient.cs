@@ -14,6 +14,9 @@ public class SocketClient : MonoBehaviour
     public bool socketReady = false;
     private Socket _clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
     private byte[] _recieveBuffer = new byte[8142];
+    // Keeps a character's first bytes until the rest arrive, so multi-byte UTF-8 text decodes whole.
+    private Decoder _utf8Decoder = Encoding.UTF8.GetDecoder();
+    private char[] _decodedChars = new char[2];
 
     //store received messages
     private ArrayList messages = new ArrayList();
@@ -29,15 +32,18 @@ public class SocketClient : MonoBehaviour
     public event ON_SOCKET_RESPONSE onSocketConnectFail;
 
     public void FixedUpdate(){
-        if(messages.Count > 0){
-            if(onSocketResponse != null){
-                for (int i = 0; i < messages.Count; i++) {
-                    try{
-                        onSocketResponse(messages[i].ToString());
-                    }catch(Exception){
+        lock(messages){
+            if(messages.Count > 0){
+                if(onSocketResponse != null){
+                    for (int i = 0; i < messages.Count; i++) {
+                        try{
+                            onSocketResponse(messages[i].ToString());
+                        }catch(Exception e){
+                            Debug.LogException(e);
+                        }
                     }
+                    messages.Clear();
                 }
-                messages.Clear();
             }
         }
     }
@@ -52,10 +58,12 @@ public class SocketClient : MonoBehaviour
             }
 
             if(conHost == null || conHost == "null"){
-                onSocketConnectFail("Got the ip null from the server");
+                if(onSocketConnectFail != null){
+                    onSocketConnectFail("Got the ip null from the server");
+                }
                 _clientSocket = null;
             }else{
-                _clientSocket.Connect(new IPEndPoint(IPAddress.Parse(conHost), 8007));
+                _clientSocket.Connect(new IPEndPoint(IPAddress.Parse(conHost), conPort));
                             
                 socketReady = true;
                 
@@ -68,6 +76,7 @@ public class SocketClient : MonoBehaviour
         {
             if(onSocketConnectFail != null){
                 onSocketConnectFail(ex.Message); 
+                _clientSocket.Close();
                 _clientSocket = null;
             }
             
@@ -92,12 +101,14 @@ public class SocketClient : MonoBehaviour
             //Check if incoming bytes are linebreak characters ("\n")
             if (recData [i] != 10) {
                 //If data isn't linebreak, append byte to socketResponse string.
-                socketResponse += System.Text.Encoding.UTF8.GetString (recData,i,1);
+                socketResponse += new string (_decodedChars, 0, _utf8Decoder.GetChars (recData, i, 1, _decodedChars, 0));
             } else {
                 //A linebreak completes a message, which is queued to be dispatched as an event (see FixedUpdate)
                 messageReceived = true;
                 if(socketResponse != String.Empty){
-                    messages.Add(socketResponse);
+                    lock(messages){
+                        messages.Add(socketResponse);
+                    }
                 } 
 
                 //reset socketResponse to start a new message;

@@ -26,7 +26,7 @@ public class SunnyDanceCtrl : MonoBehaviour{
 		{
 			return;
 		}
-		spriteRenderer.color = Color.Lerp(A, B, Mathf.Max(Time.deltaTime* speed,1));
+		spriteRenderer.color = Color.Lerp(spriteRenderer.color, B, Mathf.Min(Time.deltaTime* speed,1));
     }
 	/// <summary>
 	/// Resets sortingOrder to 0, then notifies the LevelUpEffectCtrl two levels up.

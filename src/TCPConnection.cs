@@ -70,7 +70,7 @@ public class TCPConnection : MonoBehaviour
 	
 	public void maintainConnection()
 	{
-		if(!theStream.CanRead){
+		if(theStream == null || !theStream.CanRead){
 			setupSocket();
 		}
 	}

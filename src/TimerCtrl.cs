@@ -37,7 +37,7 @@ public class TimerCtrl : MonoBehaviour {
         {
             timerSprite = GetComponent<UISprite>();
         }
-        timerSprite.color = new Color(252, 252, 88);
+        timerSprite.color = new Color(252f / 255f, 252f / 255f, 88f / 255f);
         timerSprite.fillAmount = transform.parent.parent.parent.GetComponent<PlayerCtrl>().TimerVal;
         transform.parent.parent.parent.GetComponent<PlayerCtrl>().TimerValForSound = timerSprite.fillAmount;
     }

@@ -218,7 +218,7 @@ public class TrailChipAnimCtrl : MonoBehaviour {
 
     void Update()
     {
-        if(CurrentChipCounter >= 5 || !IsAnimStart)
+        if(CurrentChipCounter > 5 || !IsAnimStart)
         {
             return;
         }

@@ -10,8 +10,8 @@ using UnityEngine;
 public class TutorialCtrl : MonoBehaviour
 {
     /// <summary>
-    /// Current slide index, kept between 0 and 3 by MoveSlides. It persists across tutorial
-    /// openings until the final play button resets it.
+    /// Current slide index, kept between 0 and 3 by MoveSlides. The NUF Start resets it, as each
+    /// opening shows the first slide.
     /// </summary>
     static int currentPage;
     static Vector3 Dimension;
@@ -42,6 +42,7 @@ public class TutorialCtrl : MonoBehaviour
             transform.GetComponent<BoxCollider>().center = new Vector3(picWidth * 3 * 0.5f, 1, 1);
 
             Dimension = new Vector3(picWidth, picHeight, 1);
+            currentPage = 0;
 
         }
     }
@@ -145,12 +146,6 @@ public class TutorialCtrl : MonoBehaviour
         // The container is found by name, so exactly one object called "NUF" must exist.
         GameObject go = GameObject.Find("NUF");
 
-        // Any running tween is removed first, so only one tween drives the position. The new tween
-        // starts from the current page's resting x, not from a mid-tween spot.
-        if (go.GetComponent<TweenPosition>() != null) {
-            Destroy(go.GetComponent<TweenPosition>());
-        }
-
         // The start x is taken before currentPage changes. Going from page 1 to 2 with w = 1000
         // tweens from -1000 to -2000.
         var from = currentPage * Dimension.x * -1;
@@ -174,6 +169,13 @@ public class TutorialCtrl : MonoBehaviour
         }
 
         var to = currentPage * Dimension.x * -1;
+
+        // Any running tween is removed once a move is certain, so only one tween drives the
+        // position; a clamped move leaves it running. The new tween starts from the current page's
+        // resting x, not from a mid-tween spot.
+        if (go.GetComponent<TweenPosition>() != null) {
+            Destroy(go.GetComponent<TweenPosition>());
+        }
 
         // Adding the TweenPosition starts it on this object with the from and to values set just
         // below.

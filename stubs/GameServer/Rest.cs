@@ -74,6 +74,7 @@ namespace GameServer
 			lock (State)
 			{
 				State.Requests.Add(new HttpRecord { Method = ctx.Request.Method, Host = host, Path = path, Query = ctx.Request.QueryString.Value, Body = body });
+				if (State.FailingPaths.Contains(path)) { ctx.Response.StatusCode = 503; return; }
 				image = host == "graph.facebook.com" || (IsOurHost(host) && (path.StartsWith("/img/") || Regex.IsMatch(path, @"\.(png|jpg|jpeg|gif)$")));
 				answer = image ? null : Route(host, path, q, Parse(body));
 			}
@@ -213,12 +214,12 @@ namespace GameServer
 		private JsonObject Config()
 		{
 			// ach_img and lvl_imgs/lvl_imga are paths: the client puts app_url before them
-			return Obj("force_update", false, "owr_val_min", 1000, "owr_val_max", 5000, "owr_cmax", 2, "app_url", AppUrl, "app_tag", "#TeenPatti",
+			return Obj("force_update", false, "owr_val_min", 1000, "owr_val_max", 5000, "owr_cmax", 0.2, "app_url", AppUrl, "app_tag", "#TeenPatti",
 				"app_name", "Teen Patti", "app_img", AppUrl + "/img/app.png", "ach_img", "/img/ach/%CARD%.png", "lvl_imgs", "/img/lvl/s%LVL%.png",
 				"lvl_imga", "/img/lvl/a%LVL%.png", "min_boot", BootLadder[0], "min_fact", 2, "max_bet_to_boot", 128, "max_pot_to_boot", 1024,
 				"inv_tbl_pv", "Join my private Teen Patti table", "lvl_anim", Arr(new object[] { 2, 5, 10, 20 }), "inv_tbl_fb", "%PLAYER% invites you to a Teen Patti table",
 				"inv_tbl_gn", "Come play Teen Patti at my table", "inv_game", "Come play Teen Patti with me", "brag_lvl", "I reached level %LEVEL% in Teen Patti",
-				"brag_ach", "I unlocked %ACH_NAME% in Teen Patti", "pvt", Obj("max_boot", 10, "min_boot", BootLadder[0], "multiple", 100, "round", 100));
+				"brag_ach", "I unlocked %ACH_NAME% in Teen Patti", "pvt", Obj("max_boot", Settings.PrivateMaxBoot, "min_boot", BootLadder[0], "multiple", 100, "round", 100));
 		}
 
 		private JsonNode Register(JsonNode body)

@@ -19,6 +19,8 @@ namespace GameServer
 		public double CountdownSeconds = 2, BootSeconds = 1, DealSeconds = 2, TurnSeconds = 8, SideShowSeconds = 5;
 		public double OpponentDelaySeconds = 1, GameOverSeconds = 4, JoinQuietSeconds = 0.3, PingSeconds = 20;
 		public int StartChips = 10000, BotChips = 100000, BonusChips = 1000;
+		public bool AsciiText = true;      // TCP messages escape non-ASCII text (protocol.md §2.1); false sends it as UTF-8
+		public int PrivateMaxBoot = 10;   // config pvt max_boot: a private table's biggest boot, in percent of the player's chips
 		public int AutoBootFactor = 20;   // games/new with an empty boot picks the biggest boot with boot*factor <= chips
 		public double BonusIntervalSeconds = 3600;
 		public bool AddBots = true;       // join seats a server-side opponent when the player would be alone
@@ -62,6 +64,8 @@ namespace GameServer
 		// Optional bonus/check extras, sent only when a test sets them (JSON objects with the fields of protocol.md #15).
 		public JsonObject PendingNews, PendingTournament, PendingOffer;
 		public bool Ad;
+		// Paths a test makes fail: answered 503, as when a request or a download does not get through.
+		public readonly HashSet<string> FailingPaths = new HashSet<string>();
 		internal int NextId = 1000;
 
 		public Account ByToken(string token) { return token == null ? null : Accounts.FirstOrDefault(a => !a.IsBot && a.Token == token && !a.LoggedOut); }
@@ -75,10 +79,11 @@ namespace GameServer
 
 	public static class JsonText
 	{
-		// Compact JSON text, ASCII only (protocol.md §2.1): non-ASCII characters escaped as \uXXXX.
-		public static string Text(this JsonNode n)
+		// Compact JSON text, ASCII only (protocol.md §2.1): non-ASCII characters escaped as \uXXXX; with ascii false, as they are.
+		public static string Text(this JsonNode n, bool ascii = true)
 		{
 			string s = n.ToJsonString(JsonOpts);
+			if (!ascii) return s;
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length);
 			foreach (char ch in s) if (ch > '~') sb.Append("\\u").Append(((int)ch).ToString("x4")); else sb.Append(ch);
 			return sb.ToString();

@@ -57,7 +57,7 @@ namespace GameServer
 				{
 					while (pending.Count > 0 && DateTime.UtcNow >= QuietUntil)
 					{
-						byte[] b = Encoding.ASCII.GetBytes(pending.Dequeue());
+						byte[] b = Encoding.UTF8.GetBytes(pending.Dequeue());
 						Client.GetStream().Write(b, 0, b.Length);
 					}
 				}
@@ -127,7 +127,7 @@ namespace GameServer
 		private void Send(Connection c, JsonObject o)
 		{
 			if (c == null) return;
-			string text = o.Text();
+			string text = o.Text(Settings.AsciiText);
 			State.Packets.Add(new TcpRecord { Incoming = false, PlayerId = c.Acc?.Id, Text = text });
 			c.Enqueue(text + "\n");
 		}

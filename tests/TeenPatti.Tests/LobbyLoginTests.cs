@@ -112,12 +112,24 @@ public class LobbyLoginTests : IDisposable
     }
 
     [Fact]
-    public void ARefusedLoginShowsTheLoginButtonsWhereGuestAndFacebookLoginRegisterAnew()
+    public void AFailedOrRefusedLoginShowsTheLoginButtonsWhereGuestAndFacebookLoginRegisterAnew()
     {
         using var h = new Harness();
         h.Start();
         Assert.True(h.RunUntil(() => PlayerPrefs.HasKey("guest_token")), "registered");
         string oldId = PlayerPrefs.GetString("tp_player_id");
+
+        // A login that does not get through: the login buttons, the stored guest kept, and its button logs in again.
+        lock (h.Server.State) h.Server.State.FailingPaths.Add("/account/auth");
+        h.Start();
+        Assert.True(h.RunUntil(() => h.Active(LoginOptions)), "login buttons after a failed login");
+        Assert.True(h.Active(Harness.Panel + "/ErrorMsgPopup"));
+        Assert.False(h.Active(Loading + "/GameCont/PreloaderTexture"));
+        Assert.True(PlayerPrefs.HasKey("guest_token"));
+        lock (h.Server.State) h.Server.State.FailingPaths.Clear();
+        h.Click(LoginOptions + "/GuestLoginBtn", "LoginOptCtrl");
+        Assert.True(h.RunUntil(() => InLobby(h)), "lobby after the failed login");
+        Assert.Equal(oldId, GameManager.Instance.player.tpId);
         lock (h.Server.State) h.Server.State.ById(oldId).Token = "revoked";   // the stored token is no longer known
 
         h.Start();

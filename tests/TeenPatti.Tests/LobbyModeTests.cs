@@ -34,8 +34,14 @@ public class LobbyModeTests : IDisposable
             h.Server.State.PendingTournament = StandInServer.Obj("_id", "tr1", "variation", "Joker", "time_remains", 90061, "score", 750);
             h.Server.State.PendingNews = StandInServer.Obj("_id", "n1", "action", "play_Classic", "enable_share", false,
                 "resource_url", StandInServer.AppUrl + "/img/news.png", "showInterstitial", true);
+            me.Avatar = "2001";
+            h.Server.State.FailingPaths.Add("/img/prof/2001.jpg");
         });
         var gm = GameManager.Instance;
+        // The uploaded picture does not come: nothing is kept as the player's picture.
+        Assert.True(h.RunUntil(() => h.Requested("/img/prof/2001.jpg")), "picture asked");
+        h.RunUntil(() => false, 1);
+        Assert.Null(gm.player.fb_texture);
         var account = AccountOf(h, id);
         Assert.Equal(gm.GetFormatedChips(account.Chips), h.Label(Lobby + "/CenterAnchor/ChipsLabel"));
         Assert.Equal(account.Level.ToString("n0"), h.Label(Lobby + "/LeftAnchor/LevelDetail/LevelVal"));
@@ -190,8 +196,8 @@ public class LobbyModeTests : IDisposable
     public void OnlyAFacebookPlayerCreatesAPrivateTableWithTheChosenVariationAndBoot()
     {
         Environment.SetEnvironmentVariable("FB_USER_ID", "70005");
-        using var h = new Harness();
-        LobbyLoginTests.ToLobby(h);
+        using var h = new Harness(settings: new ServerSettings { PrivateMaxBoot = 100 });
+        h.ReturningGuestToLobby(me => me.Chips = 2000000000);
         h.Click(Lobby + "/CenterAnchor/PrivateMode", "GameModeCtrl");
         Assert.True(h.Active(Panel + "/ErrorMsgPopup"));
         Assert.Equal("PLEASE LOGIN WITH FB IN ORDER TO ACCESS PRIVATE TABLE!", h.Label(Panel + "/ErrorMsgPopup/ErrorMsgLabel"));
@@ -205,6 +211,12 @@ public class LobbyModeTests : IDisposable
         Assert.True(h.Active(pt + "/VariationCont/JokerBtn/OnState"));
         Assert.False(h.Active(pt + "/VariationCont/ClassicBtn/OnState"));
         var slider = Scene.Find(pt + "/SetAmountCont/BootSlider").GetComponent<UISlider>();
+        // A step below the slider's end, near all of the 2,000,000,000 chips: written out in digits.
+        slider.sliderValue = 1 - 1f / (slider.numberOfSteps - 1);
+        uint top = uint.Parse(h.Label(pt + "/SetAmountCont/BootAmountVal"));
+        Assert.InRange(top, 1999000000u, 2000000000u);
+        Assert.Equal(top, Scene.Find(Lobby + "/PrivateTable(Clone)").GetComponent<PrivateTableCtrl>().BootAmount);
+        Assert.Equal((top * 128L).ToString(), h.Label(pt + "/SetAmountCont/MaxBetVal"));
         slider.sliderValue = 2f / (slider.numberOfSteps - 1);
         int boot = int.Parse(h.Label(pt + "/SetAmountCont/BootAmountVal"));
         Assert.True(boot > 100 && boot % 50 == 0, "boot " + boot);

@@ -165,8 +165,19 @@ public class LobbyServiceTests
         gm = GameManager.Instance;
         Assert.False(Open(Lobby + "/InGameNewsPanel"));   // not an interstitial
 
-        h.Click(Lobby + "/RightAnchor/MsgBtn", "GameModeCtrl");
+        // A picture that does not come is neither shown nor kept: the spinner stays, and the next open asks again.
         const string news = Lobby + "/InGameNewsPanel";
+        lock (h.Server.State) h.Server.State.FailingPaths.Add("/img/news/1.png");
+        h.Click(Lobby + "/RightAnchor/MsgBtn", "GameModeCtrl");
+        Assert.True(h.RunUntil(() => Open(news) && h.Requested("/img/news/1.png"), 3), "picture asked");
+        h.RunUntil(() => false, 1);
+        Assert.Null(gm.TpCurrentNews.news_texture);
+        Assert.True(h.Active(news + "/PreloaderTexture"));
+        h.Click(news + "/CloseTexture", "InGameNewsCtrl");
+        Assert.True(h.RunUntil(() => !Open(news), 1), "news closed");
+        lock (h.Server.State) h.Server.State.FailingPaths.Clear();
+
+        h.Click(Lobby + "/RightAnchor/MsgBtn", "GameModeCtrl");
         Assert.True(h.RunUntil(() => Open(news) && !h.Active(news + "/PreloaderTexture") && gm.TpCurrentNews.news_texture != null, 5), "picture");
         Assert.Equal(pic, Scene.Find(news + "/NewsTexture").GetComponent<UITexture>().mainTexture.name);
 
@@ -213,9 +224,17 @@ public class LobbyServiceTests
         Assert.True(h.RunUntil(() => !Open(Tutorial) && Open(Lobby) && h.Requested("/account/tutorial"), 3), "lobby again");
         Assert.Equal("0", Field(Body(h, "/account/tutorial"), "state"));
 
+        // The back key on the second slide leaves too; the next opening starts again from the first slide.
         OpenSettings(h);
         h.Click(Settings + "/TutorialBtn", "SettingOptCtrl");
         Assert.True(h.RunUntil(() => Open(Nuf), 2), "tutorial again");
+        h.Click(Nuf + "/NUF1/LetsPlayBtn", "TutorialCtrl"); WaitNufAt(h, 1);
+        Host.PressBack();
+        Assert.True(h.RunUntil(() => !Open(Tutorial) && Open(Lobby), 3), "lobby by the back key");
+
+        OpenSettings(h);
+        h.Click(Settings + "/TutorialBtn", "SettingOptCtrl");
+        Assert.True(h.RunUntil(() => Open(Nuf), 2), "tutorial a third time");
         WaitNufAt(h, 0);
         h.Click(Nuf + "/NUF1/LetsPlayBtn", "TutorialCtrl"); WaitNufAt(h, 1);
         h.Click(Nuf + "/NUF2/NUF2NextBtn", "TutorialCtrl"); WaitNufAt(h, 2);
@@ -225,7 +244,8 @@ public class LobbyServiceTests
         h.Click(Nuf, "TutorialCtrl"); WaitNufAt(h, 2);
         h.Click(Nuf + "/NUF3/NUF3NextBtn", "TutorialCtrl"); WaitNufAt(h, 3);
         h.Click(Nuf + "/NUF4/NUF4BackBtn", "TutorialCtrl"); WaitNufAt(h, 2);
-        h.Click(Nuf + "/NUF3/NUF3NextBtn", "TutorialCtrl"); WaitNufAt(h, 3);
+        // A tap on the container while the move to the last slide runs lets that move finish.
+        h.Click(Nuf + "/NUF3/NUF3NextBtn", "TutorialCtrl"); h.Click(Nuf, "TutorialCtrl"); WaitNufAt(h, 3);
 
         h.Click(Nuf + "/NUF4/NUF4PlayBtn", "TutorialCtrl");
         Assert.True(h.RunUntil(() => GameObject.Find("GameplayScreen(Clone)") != null && gm.table != null, 10), "table");
@@ -310,6 +330,9 @@ public class LobbyServiceTests
         var carousel = Scene.Find(Carousel).GetComponent<CarouselController>();
         var panel = carousel.GetComponent<UIPanel>();
         Assert.True(h.RunUntil(() => panel.clipRange.z > 0, 1), "carousel laid out");
+        // The clip is one cell (and a margin) high, about the panel's own centre.
+        Assert.Equal(carousel.GridSize.y + 10, panel.clipRange.w);
+        Assert.Equal(0, panel.clipRange.y);
         // Centred: chosen, the spring done, and nearer the clip centre than any other item (within a quarter cell).
         float Off(Transform t) => Math.Abs(t.localPosition.x - panel.clipRange.x);
         bool Centred(string item) => carousel.mCenteredObject.name == item && !carousel.GetComponent<SpringPanel>().enabled

@@ -1,4 +1,5 @@
 // The start (example/Scene and the scripts it joins): first launch, returning guest, no network.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,13 +18,21 @@ public class StartTests
     public void FirstStartRegistersAGuestAndSeatsThemAtAClassicTable()
     {
         using var h = new Harness();
-        h.Start();
-        Assert.True(h.RunUntil(() => h.Active(Loading + "/GarrovanLogoTexture")), "splash");
-        Assert.True(h.RunUntil(() => h.Active(Loading + "/GameCont")), "game splash");
-        Assert.False(h.Active(Loading + "/GarrovanLogoTexture"));
-        Assert.True(h.RunUntil(() => GameObject.Find("GameplayScreen(Clone)") != null), "table screen");
+        // On a device whose locale writes decimals with a comma.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            h.Start();
+            Assert.True(h.RunUntil(() => h.Active(Loading + "/GarrovanLogoTexture")), "splash");
+            Assert.True(h.RunUntil(() => h.Active(Loading + "/GameCont")), "game splash");
+            Assert.False(h.Active(Loading + "/GarrovanLogoTexture"));
+            Assert.True(h.RunUntil(() => GameObject.Find("GameplayScreen(Clone)") != null), "table screen");
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         var gm = GameManager.Instance;
+        Assert.Equal(0.2f, gm.config.owr_cmax);   // the server's decimal setting, read as written
         Assert.True(h.Requested("/version/s", "/version/android", "/account/reg", "/gifts/list", "/dealers/list", "/games/new/Classic"),
             string.Join(" ", h.Requests));
         Assert.True(gm.IsNewUser);

@@ -39,7 +39,7 @@ public class TableServiceTests
     [Fact]
     public void ChatQuickAndTypedReachTheBubbleAndTheHistory()
     {
-        using var h = Seated();
+        using var h = Seated(s => s.AsciiText = false);   // text goes as UTF-8, more than one byte for a character
         string me = Gm.player.tpId;
         using var other = new OtherPlayer(h, "p77", "Ravi");
         Assert.True(Until(h, () => Gm.table.players.Count == 3), "the other player seated (-4)");
@@ -68,10 +68,11 @@ public class TableServiceTests
 
         // Every seat gets the messages: the other player's socket got both, and its own message comes to its seat.
         Assert.Equal(new[] { "GOOD GAME", "Well done you" }, other.ChatsFrom(me, 2));
-        other.Send("{\"c\":\"19\",\"message\":\"Namaste\"}");
+        other.Send("{\"c\":\"19\",\"message\":\"Namasté\"}");
         Assert.True(Until(h, () => Gm.ChatList.Count == 3), "the other player's chat");
         Assert.Equal("Ravi", Gm.ChatList[2].playerName);
-        Assert.Equal("NAMASTE", h.Label(G + "/p77/Label"));
+        Assert.Equal("Namasté", Gm.ChatList[2].msg);
+        Assert.Equal("NAMASTÉ", h.Label(G + "/p77/Label"));
         Assert.Contains(new[] { 1, 2, 4, 5 }.Select(Seat), x => x.PlayerData?.tpId == "p77");
 
         // Opened again: the history holds the lines and the quick list starts with the recent message.
@@ -81,7 +82,7 @@ public class TableServiceTests
         string name = Gm.player.name.ToUpper();
         Assert.Contains(name + ": [00FFFF]GOOD GAME", history);
         Assert.Contains(name + ": [00FFFF]WELL DONE YOU", history);
-        Assert.Contains("RAVI: [00FFFF]NAMASTE", history);
+        Assert.Contains("RAVI: [00FFFF]NAMASTÉ", history);
         Assert.Equal("WELL DONE YOU", h.Label(chat + "/QuickChatScroller/WELL DONE YOU/QuickChatDynamicBtn/Label"));
         h.Click(chat + "/CloseBtnTexture", "ChatOptCtrl");
         Assert.True(Until(h, () => Gone(chat)), "closed by its close button");
@@ -99,7 +100,7 @@ public class TableServiceTests
             reader = new StreamReader(tcp.GetStream());
             Send("{\"c\":\"2\",\"tid\":\"" + Gm.table.id + "\",\"tok\":\"tok" + id + "\"}");
         }
-        public void Send(string line) { var b = System.Text.Encoding.ASCII.GetBytes(line + "\n"); tcp.GetStream().Write(b, 0, b.Length); }
+        public void Send(string line) { var b = System.Text.Encoding.UTF8.GetBytes(line + "\n"); tcp.GetStream().Write(b, 0, b.Length); }
         // The next n chat messages (-19) from the given player that reached this socket.
         public string[] ChatsFrom(string playerId, int n)
         {
@@ -134,6 +135,11 @@ public class TableServiceTests
         Assert.True(Until(h, () => opp.transform.Find("PlayingState/BlindState/GiftSprite").gameObject.activeSelf), "gift at the seat");
         Assert.Equal("3", opp.transform.Find("PlayingState/BlindState/GiftSprite").GetComponent<UISprite>().spriteName);
         Assert.Equal("0", Gm.player.currentGift);
+
+        // A gift (-8) to a player no longer seated flies to the table's middle and goes.
+        Scene.Find(G).GetComponent<GameplayManager>().SendGiftToPlayer("4", opp.PlayerData.tpId, "p-gone");
+        Assert.False(Gone(G + "/" + opp.name + "TO"));
+        Assert.True(Until(h, () => Gone(G + "/" + opp.name + "TO")), "gift gone");
     }
 
     [Fact]
@@ -324,6 +330,11 @@ public class TableServiceTests
         Assert.Equal("2", h.Label(G + "/TopBarCont/LeftAnchor/LevelDetail/LevelVal"));
         Assert.True(h.Active(fx + "/BaseElements/SunnyDance2"));
         Assert.True(Until(h, () => h.Active(fx + "/SharingOptions")), "share buttons shown");
+        // With the share buttons the dance fades out over time, not at once.
+        var dance = Scene.Find(fx + "/BaseElements/SunnyDance2").GetComponent<SpriteRenderer>();
+        Until(h, () => false, 0.2f);
+        Assert.InRange(dance.color.a, 0.5f, 0.95f);
+        Assert.True(Until(h, () => dance.color.a < 0.05f, 10), "faded");
         Assert.Equal(Gm.DealerChatMessages.LevelUp[2].Replace("%NAME", Gm.player.name).ToUpper(), h.Label(fx + "/SharingOptions/LevelupMsg"));
 
         h.Click(fx + "/SharingOptions/TwitterBtnTexture", "LevelupSharingCtrl");
