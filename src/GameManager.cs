@@ -233,7 +233,7 @@ public class GameManager : MonoBehaviour
 
 	private string TakeScreenshot()
 	{
-		RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, FLOOD_FILTER);
+		RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24);
 		Camera camera = GameplayScreen.transform.parent.parent.parent.GetComponent<Camera>();
 		camera.targetTexture = renderTexture;
 		Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, mipChain: false);
@@ -2911,18 +2911,18 @@ public class GameManager : MonoBehaviour
 					return;
 				}
 			}
-			Player player = new Player();
-			player.seatIndex = int.Parse((string)joinData["player"]["player_seat_index"]);
-			player.isSeen = bool.Parse((string)joinData["player"]["player_is_seen"]);
-			player.lastBet = int.Parse((string)joinData["player"]["player_last_bet"]);
-			player.currentGift = (string)joinData["player"]["player_current_gift"];
-			player.state = (string)joinData["player"]["player_state"];
-			player.level = int.Parse((string)joinData["player"]["player_level"]);
-			player.tpId = (string)joinData["player"]["player_id"];
-			player.name = (string)joinData["player"]["player_name"];
-			player.avatarId = (string)joinData["player"]["player_avatar"];
-			player.fbId = (string)joinData["player"]["fb_id"];
-			table.players.Add(player);
+			Player joinedPlayer = new Player();
+			joinedPlayer.seatIndex = int.Parse((string)joinData["player"]["player_seat_index"]);
+			joinedPlayer.isSeen = bool.Parse((string)joinData["player"]["player_is_seen"]);
+			joinedPlayer.lastBet = int.Parse((string)joinData["player"]["player_last_bet"]);
+			joinedPlayer.currentGift = (string)joinData["player"]["player_current_gift"];
+			joinedPlayer.state = (string)joinData["player"]["player_state"];
+			joinedPlayer.level = int.Parse((string)joinData["player"]["player_level"]);
+			joinedPlayer.tpId = (string)joinData["player"]["player_id"];
+			joinedPlayer.name = (string)joinData["player"]["player_name"];
+			joinedPlayer.avatarId = (string)joinData["player"]["player_avatar"];
+			joinedPlayer.fbId = (string)joinData["player"]["fb_id"];
+			table.players.Add(joinedPlayer);
 			if (table.id.Equals((string)joinData["table_id"]))
 			{
 				TableStates previousState = table.state;
@@ -2936,7 +2936,7 @@ public class GameManager : MonoBehaviour
 			}
 			if (GameplayScreen != null)
 			{
-				GameplayScreen.transform.Find("Table").GetComponent<GameTableCtrl>().UpdateIndividualSeat(player, player.seatIndex);
+				GameplayScreen.transform.Find("Table").GetComponent<GameTableCtrl>().UpdateIndividualSeat(joinedPlayer, joinedPlayer.seatIndex);
 			}
 		}
 	}

@@ -83,23 +83,23 @@ public class GameTableCtrl : MonoBehaviour
 	public void OnSideShowAccept (string requested_by, string requested_to, string win_id)
 	{
 		string name1 = string.Empty;
-		bool isWinner = false;
+		bool isLoser = false;
 		for (int i = 0; i < seatList.Count; i++) {
-			isWinner = false;
+			isLoser = false;
 			if (seatList [i].GetComponent<PlayerCtrl> ().PlayerData.tpId.Equals (requested_by)) {
 				if (requested_by.Equals (win_id)) {
 					name1 = seatList [i].GetComponent<PlayerCtrl> ().PlayerData.name;
 				} else {
-					isWinner = true; 
+					isLoser = true; 
 				}
-				seatList [i].GetComponent<PlayerCtrl> ().OnSideShowAccept (true, isWinner);
+				seatList [i].GetComponent<PlayerCtrl> ().OnSideShowAccept (true, isLoser);
 			} else if (seatList [i].GetComponent<PlayerCtrl> ().PlayerData.tpId.Equals (requested_to)) {
 				if (requested_to.Equals (win_id)) {
 					name1 = seatList [i].GetComponent<PlayerCtrl> ().PlayerData.name;
 				} else {
-					isWinner = true;
+					isLoser = true;
 				}
-				seatList [i].GetComponent<PlayerCtrl> ().OnSideShowAccept (false, isWinner);
+				seatList [i].GetComponent<PlayerCtrl> ().OnSideShowAccept (false, isLoser);
 			}
 		}
 		string msg = GameManager.Instance.DealerChatMessages.SideshowReqAccept;

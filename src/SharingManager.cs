@@ -343,13 +343,13 @@ public class SharingManager : MonoBehaviour
 
     private void _getInviteLink(string type, string cue = "", string table_id = "")
     {
-        JSONObject profileData = new JSONObject();
-        profileData.AddField("type", type);
-        profileData.AddField("cue", cue);
-        profileData.AddField("token", GameManager.Instance.player.tpToken);
-        profileData.AddField("table_id", table_id);
+        JSONObject inviteData = new JSONObject();
+        inviteData.AddField("type", type);
+        inviteData.AddField("cue", cue);
+        inviteData.AddField("token", GameManager.Instance.player.tpToken);
+        inviteData.AddField("table_id", table_id);
 
-        webApi = new WebApiHandler("https://g.cardclub.example/games/invite", profileData.Print(false));
+        webApi = new WebApiHandler("https://g.cardclub.example/games/invite", inviteData.Print(false));
         webApi.onSuccess += _getInviteLinkSuccess;
         webApi.onFail += _getInviteLinkFail;
         this.StartCoroutine(webApi.ApiCall());

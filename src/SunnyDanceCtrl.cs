@@ -7,17 +7,16 @@ using UnityEngine;
 public class SunnyDanceCtrl : MonoBehaviour{
 
     SpriteRenderer spriteRenderer;
-    Color A;
-    Color B;
+    Color startColor;
+    Color fadedColor;
     float speed = 1.0f;
     public bool AddAlphaEffect = false;
 
     void Start ()
     {
 		spriteRenderer = GetComponent<SpriteRenderer>();
-		A = spriteRenderer.color;
-		// B is the starting color with zero alpha, the target of the fade.
-		B = new Color(A.r, A.g, A.b, 0);
+		startColor = spriteRenderer.color;
+		fadedColor = new Color(startColor.r, startColor.g, startColor.b, 0);
     }
 
     void Update ()
@@ -26,7 +25,7 @@ public class SunnyDanceCtrl : MonoBehaviour{
 		{
 			return;
 		}
-		spriteRenderer.color = Color.Lerp(spriteRenderer.color, B, Mathf.Min(Time.deltaTime* speed,1));
+		spriteRenderer.color = Color.Lerp(spriteRenderer.color, fadedColor, Mathf.Min(Time.deltaTime* speed,1));
     }
 	/// <summary>
 	/// Resets sortingOrder to 0, then notifies the LevelUpEffectCtrl two levels up.
