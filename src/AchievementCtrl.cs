@@ -37,7 +37,6 @@ public class AchievementCtrl : MonoBehaviour
         float startY = 240;
         float middleX = 175;
         float middleY = 156;
-        int Data = 2;
         List<string> cardType = new List<string>();
         cardType.Add("C");
         cardType.Add("S");
@@ -70,12 +69,10 @@ public class AchievementCtrl : MonoBehaviour
                 }
                 Go.transform.localPosition = new Vector3(startX, startY, -6);
                 startX += middleX;
-                Data++;
                 count++;
             }
             startX = -540;
             startY -= middleY;
-            Data = 2;
         }
     }
     void OnCloseAnimCompletion()

@@ -49,8 +49,7 @@ public class BootSelectionPanelCtrl : MonoBehaviour
         }
         else
         {
-            bool e = bool.Parse((string)transform.parent.GetComponent<BootSelectionPanelCtrl>().bootList[int.Parse(transform.name)]["enabled"]);
-            if(!e)
+            if(!bool.Parse((string)transform.parent.GetComponent<BootSelectionPanelCtrl>().bootList[int.Parse(transform.name)]["enabled"]))
             {
                 Debug.Log("Not allowed!");
                 return;

@@ -8,8 +8,7 @@ public static class FormatNumberToMini
 		num = MaxThreeSignificantDigits(num);
 		if (num >= 10000000)
 		{
-			float num2 = (float)num / 1.00E+07f;
-			return num2.ToString("0.## Cr");
+			return ((float)num / 1.00E+07f).ToString("0.## Cr");
 		}
 		if (num >= 100000)
 		{
@@ -23,7 +22,6 @@ public static class FormatNumberToMini
 		long num = (int)Math.Log10(x);
 		num = Math.Max(0, num - 2);
 		num = (long)Math.Pow(10.0, num);
-		long num2 = x / num;
-		return num2 * num;
+		return x / num * num;
 	}
 }

@@ -3026,8 +3026,7 @@ public class GameManager : MonoBehaviour
 				{
 					if (table.turnData.previous_turn.player_id.Equals(table.players[i].tpId))
 					{
-						string msg = string.Empty;
-						msg = ((!table.players[i].isSeen) ? DealerChatMessages.PlayerBet.Replace("%NAME", table.players[i].name) : DealerChatMessages.PlayerChaal.Replace("%NAME", table.players[i].name));
+						string msg = (!table.players[i].isSeen) ? DealerChatMessages.PlayerBet.Replace("%NAME", table.players[i].name) : DealerChatMessages.PlayerChaal.Replace("%NAME", table.players[i].name);
 						msg = msg.Replace("%CHIPS", table.turnData.previous_turn.last_bet.ToString());
 						if (json["previous_turn"]["player_state"].Value.Equals("Active") && !table.turnData.last_turn_timedout)
 						{
@@ -3531,27 +3530,23 @@ public class GameManager : MonoBehaviour
 		{
 			Instance.GoogleAnalytics.LogEvent("LobbyScreen", "LobbyActions", "PNS_" + Instance.PNS_screenName, 0L);
 			GameAnalytics.NewDesignEvent("LobbyScreen:LobbyActions:PNS_" + Instance.PNS_screenName);
-			string screenName = Instance.PNS_screenName;
-			if (screenName != null)
+			switch (Instance.PNS_screenName)
 			{
-				switch (screenName)
-				{
-				case "store":
-					LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowStorePanel();
-					break;
-				case "leaderboard":
-					LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowLeaderboardPanel();
-					break;
-				case "profile":
-					LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowPlayerProfilePanel(true);
-					break;
-				case "promo":
-					LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowPromoPanel();
-					break;
-				case "achievement":
-					LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowAchievementPanel();
-					break;
-				}
+			case "store":
+				LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowStorePanel();
+				break;
+			case "leaderboard":
+				LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowLeaderboardPanel();
+				break;
+			case "profile":
+				LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowPlayerProfilePanel(true);
+				break;
+			case "promo":
+				LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowPromoPanel();
+				break;
+			case "achievement":
+				LobbyScreen.GetComponent<LobbyScreenCtrl>().ShowAchievementPanel();
+				break;
 			}
 			Instance.PNS_screenName = string.Empty;
 		}

@@ -420,7 +420,7 @@ public class GameTableCtrl : MonoBehaviour
 	{
 		yield return new WaitForSeconds (delayTime);
 
-		GameObject temp = NGUITools.AddChild (seatObj, transform.parent.GetComponent<GameplayManager> ().LevelUpStarAnimPrefab);
+		NGUITools.AddChild (seatObj, transform.parent.GetComponent<GameplayManager> ().LevelUpStarAnimPrefab);
 		transform.Find ("PotValue").GetComponent<UILabel> ().text = "0";
 	}
 
@@ -442,7 +442,7 @@ public class GameTableCtrl : MonoBehaviour
 
 		yield return new WaitForSeconds (delayTime);
 
-		GameObject temp = NGUITools.AddChild (seatObj, transform.parent.GetComponent<GameplayManager> ().BetAnimPrefab);
+		NGUITools.AddChild (seatObj, transform.parent.GetComponent<GameplayManager> ().BetAnimPrefab);
 		transform.parent.GetComponent<GameplayManager> ().UpdateTopBarDetail ();
 	}
 

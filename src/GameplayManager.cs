@@ -540,14 +540,13 @@ public class GameplayManager : MonoBehaviour {
 		this.transform.Find("TopBarCont/LeftAnchor/LevelDetail/PointsLabel").GetComponent<UILabel>().text = string.Format("{0:n0}", GameManager.Instance.player.xp);
 		this.transform.Find("TopBarCont/LeftAnchor/LevelDetail/LevelUpInVal").GetComponent<UILabel>().text = string.Format("{0:n0}", GameManager.Instance.player.levelup_xp_in);
 		float currentXpprogress = (GameManager.Instance.player.xp/((GameManager.Instance.player.levelup_xp_in-1f)+GameManager.Instance.player.xp));
-		float bar_progress = currentXpprogress;
-		this.transform.Find("TopBarCont/LeftAnchor/LevelDetail/LevelProgressBar").GetComponent<UISlider>().sliderValue = bar_progress;
+		this.transform.Find("TopBarCont/LeftAnchor/LevelDetail/LevelProgressBar").GetComponent<UISlider>().sliderValue = currentXpprogress;
 	}
 
 	//play chip trail animation on the given seat.
 	private void PlayChipTrailAnimation(string seatName)
 	{
-		GameObject trailAnimObj = NGUITools.AddChild(this.transform.Find("Table/"+seatName+"/PlayingState/ProfileDetail").gameObject, this.TrailAnimPrefab);
+		NGUITools.AddChild(this.transform.Find("Table/"+seatName+"/PlayingState/ProfileDetail").gameObject, this.TrailAnimPrefab);
 	}
 
 	//play gold chips animation on chips change.

@@ -56,7 +56,7 @@ public class InGameNewsCtrl : MonoBehaviour
 		
 		if(string.IsNullOrEmpty(www.error)){
 			Texture2D newsTexture = www.texture;
-			transform.Find("NewsTexture").GetComponent<UITexture>().mainTexture = newsTexture as Texture;
+			transform.Find("NewsTexture").GetComponent<UITexture>().mainTexture = newsTexture;
 			// Caching the texture on the current news lets later opens skip the download; the
 			// spinner is hidden only when the picture came back.
 			GameManager.Instance.TpCurrentNews.news_texture = newsTexture;

@@ -47,7 +47,7 @@ public class LevelUpAnimCtrl : MonoBehaviour
         this.RepeatAnim--;
         if (this.RepeatAnim >= 0)
         {
-            transform.localPosition = new Vector3((float)this.StartX, (float)this.StartY, 0.0f);
+            transform.localPosition = new Vector3(this.StartX, this.StartY, 0.0f);
             for (int i = 1; i <= 5; ++i)
             {
                 transform.Find("StarGlow" + i).transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -55,7 +55,7 @@ public class LevelUpAnimCtrl : MonoBehaviour
                 transform.Find("StarGlow" + i).GetComponent<TweenPosition>().enabled = false;
                 transform.Find("StarGlow" + i).GetComponent<TweenPosition>().Reset();
                 transform.Find("StarGlow" + i).GetComponent<TweenPosition>().from = new Vector3(0f, 0f, 0f);
-                transform.Find("StarGlow" + i).GetComponent<TweenPosition>().to = new Vector3((float)this.EndX, (float)this.EndY, 0.0f);
+                transform.Find("StarGlow" + i).GetComponent<TweenPosition>().to = new Vector3(this.EndX, this.EndY, 0.0f);
             }
                 
 

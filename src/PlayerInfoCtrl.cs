@@ -41,7 +41,7 @@ public class PlayerInfoCtrl : MonoBehaviour {
 				(transform.Find("ProfilePicture").GetComponent<ParticleSystem>()).GetComponent<Renderer>().sharedMaterial.mainTexture = GameManager.Instance.player.fb_texture;
 			}
 			else {
-				StartCoroutine(GetOpponentFbPictureById(GameManager.Instance.player.fbId.ToString()));
+				StartCoroutine(GetOpponentFbPictureById(GameManager.Instance.player.fbId));
 			}
 		}		
 	}
@@ -77,7 +77,7 @@ public class PlayerInfoCtrl : MonoBehaviour {
 				(transform.Find("ProfilePicture").GetComponent<ParticleSystem>()).GetComponent<Renderer>().sharedMaterial.mainTexture = GameManager.Instance.player.fb_texture;
 			}
 			else {
-				StartCoroutine(GetOpponentFbPictureById(GameManager.Instance.player.fbId.ToString()));
+				StartCoroutine(GetOpponentFbPictureById(GameManager.Instance.player.fbId));
 			}
 		}
 	}

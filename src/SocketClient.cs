@@ -95,8 +95,6 @@ public class SocketClient : MonoBehaviour
         byte[] recData = new byte[received];
         System.Buffer.BlockCopy(_recieveBuffer,0,recData,0,received);
         
-        bool messageReceived = false;
-
         for (int i = 0; i < recData.Length; i++)  {
             //Check if incoming bytes are linebreak characters ("\n")
             if (recData [i] != 10) {
@@ -104,7 +102,6 @@ public class SocketClient : MonoBehaviour
                 socketResponse += new string (_decodedChars, 0, _utf8Decoder.GetChars (recData, i, 1, _decodedChars, 0));
             } else {
                 //A linebreak completes a message, which is queued to be dispatched as an event (see FixedUpdate)
-                messageReceived = true;
                 if(socketResponse != String.Empty){
                     lock(messages){
                         messages.Add(socketResponse);

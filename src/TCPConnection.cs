@@ -38,8 +38,7 @@ public class TCPConnection : MonoBehaviour
 	{
 		if(!socketReady)
 			return;
-		String tmpString = theLine + "\r\n";
-        theWriter.Write(tmpString);
+        theWriter.Write(theLine + "\r\n");
         theWriter.Flush();
 	}
 

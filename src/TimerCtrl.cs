@@ -54,7 +54,7 @@ public class TimerCtrl : MonoBehaviour {
         {
             duration = GameManager.Instance.table.ssturn_time;
         }
-        float multiplier = 1 / (float)duration;
+        float multiplier = 1 / duration;
         float colorRatio = 0;
         while (ratio < 1)
         {

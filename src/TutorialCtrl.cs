@@ -179,7 +179,7 @@ public class TutorialCtrl : MonoBehaviour
 
         // Adding the TweenPosition starts it on this object with the from and to values set just
         // below.
-        TweenPosition tp = go.AddComponent<TweenPosition>() as TweenPosition;
+        TweenPosition tp = go.AddComponent<TweenPosition>();
         tp.from = new Vector3(from, 0, 0);
         tp.to = new Vector3(to, 0, 0);
         tp.duration = 0.8f;
