@@ -317,7 +317,7 @@ public class LobbyScreenCtrl : MonoBehaviour
 
                 // GA Log data
                 GameAnalytics.NewDesignEvent("LobbyScreen:LobbyActions:PrivateSelected");
-                if (FB.IsLoggedIn && GameManager.Instance.player.regType == 2)
+                if (FB.IsLoggedIn && GameManager.Instance.player.regType == (int)RegType.Facebook)
                 {
                     ShowPrivatePanel();
                 }

@@ -680,7 +680,7 @@ public class PlayerCtrl : MonoBehaviour
 						transform.Find ("PlayingState/SeenState").gameObject.SetActive (false);
 						transform.Find ("PlayingState/PackState").gameObject.SetActive (false);
 						transform.Find ("PlayingState/BlindState").gameObject.SetActive (true);
-						if (!PlayerData.tpId.Equals (GameManager.Instance.player.tpId) && (int)GameManager.Instance.table.state >= 6) {
+						if (!PlayerData.tpId.Equals (GameManager.Instance.player.tpId) && GameManager.Instance.table.state >= TableStates.CardDealingEnd) {
 								transform.Find ("PlayingState/BlindState/BlindTxtBase").gameObject.SetActive (true);
 								transform.Find ("PlayingState/BlindState/StateLabel").gameObject.SetActive (true);
 								transform.Find ("PlayingState/BlindState/StateLabel").GetComponent<UILabel> ().text = "WAIT";
