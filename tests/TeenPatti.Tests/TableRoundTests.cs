@@ -1,4 +1,4 @@
-// The table (jobs J1-J9): seating, a round from countdown to the winner, and the player's own moves at the table,
+// The table: seating, a round from countdown to the winner, and the player's own moves at the table,
 // against the server stand-in's bots.
 using System;
 using System.Linq;

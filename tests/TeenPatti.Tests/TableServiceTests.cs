@@ -1,4 +1,4 @@
-// The table's services (jobs J10-J23 of refs/jobs.md): chat, gifts, the dealer, info, profiles, invites, leaving,
+// The table's services: chat, gifts, the dealer, info, profiles, invites, leaving,
 // switching, the store, level-up, achievements, the camera and the small services, each pressed as a player would.
 using System;
 using System.IO;
@@ -212,7 +212,7 @@ public class TableServiceTests
         Assert.Equal(opp.PlayerData.tpId, Scene.Find(G + "/GiftPanel(Clone)").GetComponent<GiftPanelCtrl>().SendGiftTo);
         Assert.True(Until(h, () => Gone(profile)), "the profile closed for the gift panel");
 
-        // J18: an empty seat asks for an invite to this table and opens the invite panel.
+        // An empty seat asks for an invite to this table and opens the invite panel.
         var empty = new[] { 1, 2, 4, 5 }.Select(Seat).First(s => s.PlayerData == null);
         h.Click(G + "/Table/" + empty.name, "PlayerCtrl");
         Assert.True(Until(h, () => Gm.GameInviteVal.table_id == Gm.table.id), "games/invite");
